@@ -1,0 +1,8 @@
+public enum TouchEventType
+{
+	press,
+	release,
+	releaseOutside,
+	rollIn,
+	rollOut
+}

@@ -1,0 +1,6 @@
+public enum SortAxis
+{
+	x,
+	y,
+	z
+}

@@ -1,0 +1,9 @@
+using Enums;
+using UnityEngine;
+
+public enum animationState
+{
+	none,
+	starsAnimation,
+	idle
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum UpgradeGadgetCategory
+{
+	ALL,
+	FUEL,
+	ROCKET,
+	ARM
+}
