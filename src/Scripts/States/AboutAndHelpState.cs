@@ -3,6 +3,7 @@ using System;
 using LitJson;
 using System.Collections.Generic;
 using System.Text;
+using Mogenplus;
 
 public class AboutAndHelpState : State
 {

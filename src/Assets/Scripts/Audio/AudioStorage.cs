@@ -67,7 +67,7 @@ public static class AudioStorage
 		return clips[(int)id];
 	}
 
-	public static void playMusic(HSound music, float volume, string tag, bool loop)
+	public static void playMusic(HSound music, float volume, string tag, bool loop = false)
 	{
 		if (music != AudioStorage.lastPlayedMusic)
 		{

@@ -863,13 +863,13 @@ public class Main : MonoBehaviour
         MSDKTracking.storeAction = actionName;
         if (actionName.Equals("Success") || actionName.Equals("Restore Purchase"))
         {
-            MSDKTracking.ubiTransactionID = orderId;
+            MSDKTracking.vallaraTransactionID = orderId;
             MSDKTracking.moneySpent = IAP.prices[typeId];
             MSDKTracking.totalHardMoneySpent = MSDKTracking.totalHardMoneySpent + MSDKTracking.moneySpent;
         }
         else if(actionName.Equals("Failed" ))
         {
-            MSDKTracking.ubiTransactionID = orderId;
+            MSDKTracking.vallaraTransactionID = orderId;
             MSDKTracking.logEvent_ERRORS();
         }
         MSDKTracking.logEvent_IAP();

@@ -276,7 +276,7 @@ public class SummaryState
 				m_shopButton.setPressedFrame(FrameData.get(SpriteFrame.SHOP_BUTTON_HIGHLIGHTED));
 				
 				FFrame leftbounds_x = FrameData.get(SpriteFrame.CONTROLLER_BUTTON_X);
-				Vector2 rt_right = new Vector2(m_shopButton.touchSize.x / 3 - leftbounds_x.width, 
+				rt_right = new Vector2(m_shopButton.touchSize.x / 3 - leftbounds_x.width, 
 						-(m_shopButton.touchSize.y / 3 - leftbounds_x.height));
 				
 				m_shopButton.addControllerShortCut(leftbounds_x, rt_right, -1);

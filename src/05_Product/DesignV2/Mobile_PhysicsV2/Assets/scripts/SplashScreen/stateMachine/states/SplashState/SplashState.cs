@@ -41,6 +41,7 @@ public class SplashState : State
         tempTex2 = tempMat.mainTexture;
 		m_vallaraSpriteEngine = new FSpriteEngine(tempMat, Main.m_uiCam, 8, 10, tempTex2.width, tempTex2.height, true, true, null);
 
+		initMSDK();
 		//To compute time ingame on min level
 		MSDKTracking.isInSession = true;
 		MSDKTracking.SessionId++;

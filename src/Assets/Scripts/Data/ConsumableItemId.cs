@@ -1,0 +1,6 @@
+public enum ConsumableItemId
+{
+	UNKNOWN,
+	BOOST_ROCKET1,
+	BLACK_HOLE
+}

@@ -1,0 +1,5 @@
+public enum GearType
+{
+	SELECTABLE,
+	COINS
+}

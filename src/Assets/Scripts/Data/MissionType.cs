@@ -1,0 +1,6 @@
+public enum MissionType
+{
+	REACH_DISTANCE,
+	COLLECT_COINS,
+	USE_BOOST
+}

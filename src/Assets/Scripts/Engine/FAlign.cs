@@ -1,0 +1,8 @@
+public enum FAlign
+{
+	LEFT,
+	CENTER,
+	RIGHT,
+	TOP,
+	BOTTOM
+}

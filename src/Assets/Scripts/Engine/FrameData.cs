@@ -1,0 +1,20 @@
+using System;
+
+public static class FrameData
+{
+	public const float PLACEHOLDER_SIZE = 64f;
+
+	private static FFrame[] s_frames;
+
+	public static void initializeGameFrames()
+	{
+		s_frames = new FFrame[Enum.GetValues(typeof(SpriteFrame)).Length];
+		for (int i = 0; i < s_frames.Length; i++)
+			s_frames[i] = new FFrame(0, 0, PLACEHOLDER_SIZE, PLACEHOLDER_SIZE);
+	}
+
+	public static FFrame get(SpriteFrame frame)
+	{
+		return s_frames[(int)frame];
+	}
+}

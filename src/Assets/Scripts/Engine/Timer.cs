@@ -1,0 +1,4 @@
+public static class Timer
+{
+	public static float TimerValue;
+}

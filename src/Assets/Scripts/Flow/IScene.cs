@@ -1,0 +1,7 @@
+public interface IScene
+{
+	void load();
+	void updateLogic();
+	void updateVisuals();
+	void destroy();
+}

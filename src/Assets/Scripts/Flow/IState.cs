@@ -1,0 +1,6 @@
+public interface IState
+{
+	void enter(IStatedObject _parent);
+	void execute();
+	void exit();
+}
