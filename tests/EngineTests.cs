@@ -69,15 +69,13 @@ public class EngineTests
 		ui.orthographic = true;
 		ui.orthographicSize = 320;
 		ui.transform.position = new Vector3(0, 0, -250);
+		FEntityEngine entities = new FEntityEngine(4, ui, 8);
+		int entity = entities.addEntity(EntityType.UiElement, new Vector2(120, -220));
+		entities.m_entities[entity].touchData.size = new Vector2(10, 10);
 
-		Input.setTouch(0, new Vector2(600, 100), TouchPhase.Began);
-		FTouchManager.resetTouchCount();
-		FTouchManager.update(false);
-		int touchId = FTouchManager.getFirstTouchId(TouchPhase.Began);
-		Assert.Equal(0, touchId);
-		Assert.Equal(new Vector2(120, -220), FTouchManager.getTouchPosition(touchId, ui));
-		Assert.Equal(-1, FTouchManager.getFirstTouchId(TouchPhase.Ended));
-		FTouchManager.resetTouchCount();
+		Assert.True(entities.isInsideTouchArea(entity, new Vector2(600, 100)));
+		Assert.True(entities.isInsideTouchArea(entity, new Vector2(604, 96)));
+		Assert.False(entities.isInsideTouchArea(entity, new Vector2(480, 320)));
 	}
 
 	[Fact]

@@ -3,12 +3,12 @@ using UnityEngine;
 
 public class GameHarness
 {
-	public GameHarness()
+	public GameHarness(string prefsFile = null)
 	{
 		PlayerLoop.reset();
 		Screen.width = 960;
 		Screen.height = 640;
-		PlayerPrefs.Open(Path.GetTempFileName());
+		PlayerPrefs.Open(prefsFile != null ? prefsFile : Path.GetTempFileName());
 		new GameObject("Main Camera").AddComponent(typeof(Camera));
 		GameObject main = new GameObject("Main");
 		main.AddComponent(typeof(Main));

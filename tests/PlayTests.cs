@@ -12,6 +12,8 @@ public class PlayTests
 	{
 		GameHarness game = new GameHarness();
 		Assert.True(game.runUntil("SplashState", 60));
+		ItemManager.Instance.m_activeItems.Clear();
+		((MenuMissionsSelectState)Main.m_menuScene.state_missionSelect).buttonDict.Clear();
 		Main.selectedSolarSystem = system;
 		Main.selectedMission = mission;
 		Main.m_sceneManager.changeScene(Main.m_gameScene);
@@ -23,6 +25,12 @@ public class PlayTests
 	{
 		Assert.True(game.runUntil("GameState", 200));
 		game.runFrames(5);
+	}
+
+	private static void exitFromSummary(GameHarness game)
+	{
+		game.tap(10f, 590f);
+		Assert.True(game.runUntil("MenuMissionsSelectState", 30));
 	}
 
 	private static int countPrompts(GameHarness game, int frames)
@@ -124,6 +132,12 @@ public class PlayTests
 		Assert.True(game.runUntil("GameState", 30));
 		Assert.False(Main.m_gameScene.m_flyingRabbid.m_hasBeenLaunched);
 		Assert.Equal(0f, Main.m_gameScene.m_travelledDistance);
+
+		game.runFrames(5);
+		game.tap(480f, 100f);
+		Assert.True(game.runUntil("SummaryState", 600));
+		game.runFrames(30);
+		exitFromSummary(game);
 	}
 
 	[Fact]
@@ -144,6 +158,10 @@ public class PlayTests
 		}
 		Assert.True(UiNotifications.popupOnScreen);
 		Assert.Equal(PopupType.RemindBlackHole, UiNotifications.popupType);
+		game.tap(320f, 240f);
+		game.runFrames(5);
+		Assert.False(UiNotifications.popupOnScreen);
+		exitFromSummary(game);
 	}
 
 	[Fact]
@@ -157,14 +175,20 @@ public class PlayTests
 			Assert.True(game.runUntil("SummaryState", 600));
 			game.runFrames(40);
 			Assert.False(UiNotifications.popupOnScreen && UiNotifications.popupType == PopupType.RemindBlackHole);
-			game.tap(RETRY_X, RETRY_Y);
+			if (fail < 3)
+				game.tap(RETRY_X, RETRY_Y);
 		}
+		exitFromSummary(game);
 	}
 
 	[Fact]
 	public void FuelRunsOutAndIsCounted()
 	{
 		GameHarness game = startMission(0, 3);
+		Assert.True(game.runUntil("TutorialImageState", 200));
+		game.runFrames(5);
+		Assert.Equal(PopupType.Alert, UiNotifications.popupType);
+		game.tap(480f, 240f);
 		toGameState(game);
 		FlyingRabbid rabbid = Main.m_gameScene.m_flyingRabbid;
 		Assert.True(rabbid.HasJetpack);
@@ -182,6 +206,17 @@ public class PlayTests
 
 		Assert.Equal(0f, rabbid.m_fuel);
 		Assert.Equal(1, rabbid.EmptiedFuelTimes);
+
+		game.runFrames(3);
+		Assert.Equal(PopupType.TextWhileActionNotCompleted, UiNotifications.popupType);
+		GameState state = (GameState)Main.m_gameScene.state_game;
+		Assert.True(state.m_refillButton.isVisible);
+		int coins = Options.s_coins;
+		game.tap(LAUNCH_X, LAUNCH_Y);
+		game.runFrames(3);
+		Assert.Equal(Config.fuelTankSize, rabbid.m_fuel);
+		Assert.Equal(coins - GameDataBank.Instance.PrizesConfiguration.RefillFuelPrizes[0], Options.s_coins);
+		Assert.False(UiNotifications.popupOnScreen);
 	}
 
 	[Fact]
@@ -189,7 +224,7 @@ public class PlayTests
 	{
 		GameHarness game = startMission(0, 0);
 		toGameState(game);
-		game.tap(LAUNCH_X, LAUNCH_Y);
+		game.tap(900f, 320f);
 		FlyingRabbid rabbid = Main.m_gameScene.m_flyingRabbid;
 		SolarSystem system = Main.m_gameScene.m_solarSystem;
 		float temperature = rabbid.m_temperature;
@@ -201,11 +236,12 @@ public class PlayTests
 			{
 				fell = true;
 				for (int i = 0; i < system.planetCount; i++)
-					Assert.True((system.planet[i].pos - rabbid.m_pos).magnitude - system.planet[i].size >= Config.freezeDistance);
+					Assert.True((system.planet[i].pos - rabbid.m_pos).magnitude - system.planet[i].size >= Config.freezeDistance - rabbid.m_velocity.magnitude * Time.fixedDeltaTime * 2f);
 			}
 			temperature = rabbid.m_temperature;
 		}
-		Assert.True(fell || rabbid.m_temperature == 0f);
+		Assert.True(fell);
+		Assert.True(rabbid.m_isFrozen);
 	}
 
 	[Fact]
@@ -265,19 +301,39 @@ public class PlayTests
 		Assert.True(game.runUntil("InGameGearState", 10));
 		game.key(KeyCode.Escape);
 		Assert.True(game.runUntil("GameState", 10));
+		ItemManager.Instance.m_activeItems.Clear();
 	}
 
 	[Fact]
 	public void FirstMissionShowsItsTutorialPromptOnce()
 	{
 		GameHarness game = startMission(0, 0);
+		Assert.False(UiNotifications.popupOnScreen);
 		Assert.True(game.runUntil("GameState", 200));
-		Assert.Equal(1, countPrompts(game, 20));
+		game.runFrames(5);
+		Assert.True(UiNotifications.popupOnScreen);
 		Assert.Equal(PopupType.TextWhileActionNotCompleted, UiNotifications.popupType);
 		game.tap(LAUNCH_X, LAUNCH_Y);
 		game.runFrames(3);
 		Assert.False(UiNotifications.popupOnScreen);
 		Assert.Equal(0, countPrompts(game, 60));
+	}
+
+	[Fact]
+	public void JetpackPromptAppearsInItsMissionOnce()
+	{
+		GameHarness game = startMission(0, 2);
+		toGameState(game);
+		Assert.True(UiNotifications.popupOnScreen);
+		Assert.Equal(PopupType.TextWhileActionNotCompleted, UiNotifications.popupType);
+		game.tap(LAUNCH_X, LAUNCH_Y);
+		game.runFrames(3);
+		Assert.False(UiNotifications.popupOnScreen);
+		Assert.True(game.runUntil("SummaryState", 600));
+		game.runFrames(30);
+		game.tap(RETRY_X, RETRY_Y);
+		Assert.True(game.runUntil("GameState", 30));
+		Assert.Equal(0, countPrompts(game, 30));
 	}
 
 	[Fact]

@@ -210,9 +210,11 @@ namespace UnityEngine
 
 		public Vector3 ScreenToWorldPoint(Vector3 p)
 		{
-			float unitsPerPixel = orthographic ? orthographicSize * 2f / Screen.height : 1f;
+			Rect rect = pixelRect.width > 0f ? pixelRect : new Rect(0f, 0f, Screen.width, Screen.height);
+			float viewHeight = orthographic ? orthographicSize * 2f : 2f * p.z * Mathf.Sin(fieldOfView * 0.5f * Mathf.Deg2Rad) / Mathf.Cos(fieldOfView * 0.5f * Mathf.Deg2Rad);
+			float unitsPerPixel = viewHeight / rect.height;
 			Vector3 cam = transform.position;
-			return new Vector3(cam.x + (p.x - Screen.width * 0.5f) * unitsPerPixel, cam.y + (p.y - Screen.height * 0.5f) * unitsPerPixel, cam.z + p.z);
+			return new Vector3(cam.x + (p.x - rect.x - rect.width * 0.5f) * unitsPerPixel, cam.y + (p.y - rect.y - rect.height * 0.5f) * unitsPerPixel, cam.z + p.z);
 		}
 	}
 

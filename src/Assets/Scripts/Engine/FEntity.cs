@@ -25,6 +25,7 @@ public class FEntity
 	}
 
 	public bool alive;
+	public int serial;
 	public EntityType type;
 	public UiEntityBase logic;
 	public float physicalScale = 1f;

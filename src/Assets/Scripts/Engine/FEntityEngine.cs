@@ -6,6 +6,8 @@ public class FEntityEngine
 	public Camera m_camera;
 	public int m_layer;
 
+	private static int s_serial;
+
 	public FEntityEngine(int maxEntities, Camera camera, int layer)
 	{
 		m_camera = camera;
@@ -28,6 +30,7 @@ public class FEntityEngine
 			{
 				FEntity entity = new FEntity();
 				entity.alive = true;
+				entity.serial = ++s_serial;
 				entity.type = type;
 				entity.visualData.m_transform = new GameObject("Entity " + i).transform;
 				entity.visualData.m_transform.position = pos;
@@ -160,13 +163,11 @@ public class FEntityEngine
 	public void update()
 	{
 		float time = Time.time;
+		foreach (Touch touch in FTouchManager.m_touches.ToArray())
+			dispatchTouch(touch);
 		for (int i = 0; i < m_entities.Length; i++)
 		{
 			FEntity entity = m_entities[i];
-			if (!entity.alive)
-				continue;
-			if (entity.logic != null && entity.touchData.enabled)
-				handleTouches(entity);
 			if (entity.alive && entity.logic != null)
 				entity.logic.update();
 			if (!entity.alive)
@@ -209,34 +210,40 @@ public class FEntityEngine
 	public bool isInsideTouchArea(int id, Vector2 screenPos)
 	{
 		FEntity entity = m_entities[id];
-		Vector3 p = m_camera.ScreenToWorldPoint(new Vector3(screenPos.x, screenPos.y, 0f));
+		Vector3 p = m_camera.ScreenToWorldPoint(new Vector3(screenPos.x, screenPos.y, -m_camera.transform.position.z));
 		Vector3 center = entity.visualData.m_transform.position;
 		Vector2 half = entity.touchData.size * 0.5f;
 		return Mathf.Abs(p.x - center.x) <= half.x && Mathf.Abs(p.y - center.y) <= half.y;
 	}
 
-	private void handleTouches(FEntity entity)
+	private void dispatchTouch(Touch t)
 	{
-		int id = System.Array.IndexOf(m_entities, entity);
-		FEntity.TouchData touch = entity.touchData;
-		foreach (Touch t in FTouchManager.m_touches.ToArray())
+		if (t.phase == TouchPhase.Began)
 		{
-			if (!entity.alive)
-				return;
-			bool inside = isInsideTouchArea(id, t.position);
-			if (t.phase == TouchPhase.Began)
+			int top = -1;
+			for (int i = 0; i < m_entities.Length; i++)
 			{
-				if (inside && touch.fingerId < 0)
-				{
-					touch.fingerId = t.fingerId;
-					touch.contactStartedInside = true;
-					touch.isInside = true;
-					entity.logic.handleTouch(TouchEventType.press, true, t.fingerId);
-				}
-				continue;
+				FEntity entity = m_entities[i];
+				if (entity.alive && entity.visible && entity.logic != null && entity.touchData.enabled && entity.touchData.fingerId < 0
+					&& (top < 0 || entity.serial > m_entities[top].serial) && isInsideTouchArea(i, t.position))
+					top = i;
 			}
-			if (t.fingerId != touch.fingerId)
+			if (top < 0)
+				return;
+			FEntity.TouchData touch = m_entities[top].touchData;
+			touch.fingerId = t.fingerId;
+			touch.contactStartedInside = true;
+			touch.isInside = true;
+			m_entities[top].logic.handleTouch(TouchEventType.press, true, t.fingerId);
+			return;
+		}
+		for (int i = 0; i < m_entities.Length; i++)
+		{
+			FEntity entity = m_entities[i];
+			FEntity.TouchData touch = entity.touchData;
+			if (!entity.alive || entity.logic == null || touch.fingerId != t.fingerId)
 				continue;
+			bool inside = isInsideTouchArea(i, t.position);
 			if (t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled)
 			{
 				bool started = touch.contactStartedInside;

@@ -29,12 +29,6 @@ public static class FTouchManager
 		return -1;
 	}
 
-	public static Vector2 getTouchPosition(int touchId, Camera camera)
-	{
-		Vector2 screen = m_touches[touchId].position;
-		return camera.ScreenToWorldPoint(new Vector3(screen.x, screen.y, 0f));
-	}
-
 	public static void resetTouchCount()
 	{
 		m_touches.Clear();

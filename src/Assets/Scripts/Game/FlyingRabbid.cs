@@ -63,43 +63,17 @@ public class FlyingRabbid
 			return;
 
 		Vector2 acceleration = Vector2.zero;
-		bool isNearPlanet = false;
-		bool isInAtmosphere = false;
-
 		for (int i = 0; i < m_solarSystem.planetCount; i++)
 		{
 			SolarSystemPlanet planet = m_solarSystem.planet[i];
 			Vector2 toPlanet = planet.pos - m_pos;
 			float distance = toPlanet.magnitude;
-
 			if (distance < planet.gReach)
-			{
-				isInAtmosphere = true;
 				acceleration += toPlanet.normalized * planet.gravity * Mathf.Lerp(Config.maxGravityModifier, 1f, distance / planet.gReach);
-				if (!m_isInReach[i])
-				{
-					m_isInReach[i] = true;
-					Main.m_gameScene.m_collectedCoins += planet.coins;
-					Options.AddCoins(planet.coins);
-					if (HasJetpack && planet.gasTanks > 0)
-					{
-						Main.m_gameScene.m_collectedGasTanks += planet.gasTanks;
-						refillFuel(planet.gasTanks * Config.gasFromFloatingTanks);
-					}
-				}
-			}
-			else
-			{
-				m_isInReach[i] = false;
-			}
-			if (distance - planet.size < Config.freezeDistance)
-				isNearPlanet = true;
 		}
 
 		if (m_hasBlackHole)
-		{
 			acceleration += (m_blackHole - m_pos).normalized * m_solarSystem.planet[m_solarSystem.startPlanet].gravity * Config.maxGravityModifier;
-		}
 
 		m_isBurning = burn && HasJetpack && m_fuel > 0f;
 		if (m_isBurning)
@@ -119,19 +93,45 @@ public class FlyingRabbid
 		Main.m_gameScene.m_travelledDistance += step.magnitude;
 		m_rotation += m_spin * 360f * dt;
 
+		bool isNearPlanet = false;
+		bool isInAtmosphere = false;
+		for (int i = 0; i < m_solarSystem.planetCount; i++)
+		{
+			SolarSystemPlanet planet = m_solarSystem.planet[i];
+			float distance = (planet.pos - m_pos).magnitude;
+			if (distance < planet.size)
+			{
+				m_hasTouchedPlanet = true;
+				m_touchedPlanet = i;
+			}
+			if (distance - planet.size < Config.freezeDistance)
+				isNearPlanet = true;
+			if (distance < planet.gReach)
+			{
+				isInAtmosphere = true;
+				if (!m_isInReach[i])
+				{
+					m_isInReach[i] = true;
+					Main.m_gameScene.m_collectedCoins += planet.coins;
+					Options.AddCoins(planet.coins);
+					if (HasJetpack && planet.gasTanks > 0)
+					{
+						Main.m_gameScene.m_collectedGasTanks += planet.gasTanks;
+						refillFuel(planet.gasTanks * Config.gasFromFloatingTanks);
+					}
+				}
+			}
+			else
+			{
+				m_isInReach[i] = false;
+			}
+		}
+
 		if (isInAtmosphere)
 			m_temperature = Mathf.Min(0f, m_temperature + Config.atmoMeltSpeed * dt);
 		else if (!isNearPlanet)
 			m_temperature = Mathf.Max(-1f, m_temperature - Config.freezeSpeed * dt);
 
-		for (int i = 0; i < m_solarSystem.planetCount; i++)
-		{
-			if ((m_solarSystem.planet[i].pos - m_pos).magnitude < m_solarSystem.planet[i].size)
-			{
-				m_hasTouchedPlanet = true;
-				m_touchedPlanet = i;
-			}
-		}
 		m_isFrozen = m_temperature <= -1f;
 		m_hasLeftSystem = m_pos.x < m_bounds.min.x || m_pos.x > m_bounds.max.x || m_pos.y < m_bounds.min.y || m_pos.y > m_bounds.max.y;
 

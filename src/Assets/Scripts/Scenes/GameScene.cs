@@ -87,8 +87,8 @@ public class GameScene : IScene
 		m_sceneLight.light.type = LightType.Directional;
 
 		m_gameCamera = new GameCamera();
-		m_gameChrono = new GameChrono(new Vector2(0f, Screen.height * 0.5f - 20f * Main.m_globalSizeScale), m_uiEntityEngine, m_uiSpriteEngine, Main.m_fontEngineSmall);
-		m_missionDescriptionBig = new MissionDescriptionBig(m_uiEntityEngine, m_uiSpriteEngine, Main.m_fontEngineBig);
+		m_gameChrono = new GameChrono(new Vector2(0f, Screen.height * 0.5f - 20f * Main.m_globalSizeScale), m_uiEntityEngine, m_uiSpriteEngine, m_fontEngineSmall);
+		m_missionDescriptionBig = new MissionDescriptionBig(m_uiEntityEngine, m_uiSpriteEngine, m_fontEngineBig);
 
 		restart();
 

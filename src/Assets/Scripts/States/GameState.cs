@@ -12,15 +12,16 @@ public class GameState : State
 	public MenuButton m_pauseButton;
 	public MenuButton m_shopButton;
 	public MenuButton m_launchButton;
+	public MenuButton m_refillButton;
 	public BoostPanel m_boostPanel;
 
 	private MenuButton[] m_boostSlotButtons = new MenuButton[BOOST_SLOT_COUNT];
-	private int[] m_boostSlotImages = new int[BOOST_SLOT_COUNT];
 	private ConsumableItemId[] m_selectedBoosts = new ConsumableItemId[BOOST_SLOT_COUNT];
 
 	private bool m_isTouchHeld;
 	private bool m_missionEnded;
 	private int m_usedBoosts;
+	private int m_refillCount;
 	private bool m_hasBlackHole;
 
 	public MenuButton[] BoostSlotButtons { get { return m_boostSlotButtons; } }
@@ -47,12 +48,14 @@ public class GameState : State
 
 		m_launchButton = new MenuButton(FrameData.get(SpriteFrame.MENU1_PLAY_BUTTON), new Vector2(Screen.width * 0.5f - 60f * gs, -Screen.height * 0.5f + 60f * gs), 0.75f, m_scene.m_uiEntityEngine, m_scene.m_uiSpriteEngine);
 		m_launchButton.setVisibility(!m_scene.m_flyingRabbid.m_hasBeenLaunched);
+		m_refillButton = new MenuButton(FrameData.get(SpriteFrame.REFILL_ICON), m_launchButton.originalPosition, 0.75f, m_scene.m_uiEntityEngine, m_scene.m_uiSpriteEngine);
+		m_refillButton.setPressedFrame(FrameData.get(SpriteFrame.MENU1_REFILL_ICON_CLICKED));
+		m_refillButton.setVisibility(false);
 
 		for (int i = 0; i < BOOST_SLOT_COUNT; i++)
 		{
 			m_boostSlotButtons[i] = new MenuButton(FrameData.get(SpriteFrame.BOOST_BUTTON), new Vector2(-Screen.width * 0.5f + (40f + 45f * i) * gs, -Screen.height * 0.5f + 40f * gs), 0.5f, m_scene.m_uiEntityEngine, m_scene.m_uiSpriteEngine);
 			m_boostSlotButtons[i].setVisibility(GearShop.IsInGameShopActive() && !m_scene.m_flyingRabbid.m_hasBeenLaunched);
-			m_boostSlotImages[i] = -1;
 			m_selectedBoosts[i] = ConsumableItemId.UNKNOWN;
 		}
 		foreach (ConsumableItemId item in ItemManager.Instance.m_activeItems)
@@ -87,7 +90,7 @@ public class GameState : State
 				m_selectedBoosts[i] = p_item;
 				if (m_boostSlotButtons[i] != null)
 				{
-					m_boostSlotImages[i] = m_boostSlotButtons[i].addImage(FrameData.get(p_item == ConsumableItemId.BLACK_HOLE ? SpriteFrame.BOOST_ORB : SpriteFrame.BOOST_ROCKET), Vector2.zero);
+					m_boostSlotButtons[i].addImage(FrameData.get(p_item == ConsumableItemId.BLACK_HOLE ? SpriteFrame.BOOST_ORB : SpriteFrame.BOOST_ROCKET), Vector2.zero);
 					m_boostSlotButtons[i].setActive(false, true);
 				}
 				return;
@@ -107,7 +110,7 @@ public class GameState : State
 		FEntityEngine engine = m_scene.m_uiEntityEngine;
 		if (m_coinCounter.m_button != null && engine.isInsideTouchArea(m_coinCounter.m_button.m_entityId, p_screenPos))
 			return true;
-		MenuButton[] buttons = new MenuButton[] { m_pauseButton, m_shopButton, m_launchButton, m_boostSlotButtons[0], m_boostSlotButtons[1], m_boostSlotButtons[2] };
+		MenuButton[] buttons = new MenuButton[] { m_pauseButton, m_shopButton, m_launchButton, m_refillButton, m_boostSlotButtons[0], m_boostSlotButtons[1], m_boostSlotButtons[2] };
 		foreach (MenuButton button in buttons)
 		{
 			if (button.isVisible && engine.isInsideTouchArea(button.m_entityId, p_screenPos))
@@ -122,6 +125,7 @@ public class GameState : State
 		float power = Options.getPlayerPower() * (1f + Options.getExtraBatBoost());
 
 		m_usedBoosts = ItemManager.Instance.m_activeItems.Count;
+		m_refillCount = 0;
 		m_hasBlackHole = false;
 		foreach (ConsumableItemId item in ItemManager.Instance.m_activeItems)
 		{
@@ -230,16 +234,14 @@ public class GameState : State
 
 		if (!rabbid.m_hasBeenLaunched)
 		{
-			if (!m_launchButton.active || m_boostPanel.IsShown)
-			{
-			}
-			else if (m_launchButton.wasReleased || ControllerMapping.isKeyDown("buttonA", true))
+			bool canLaunch = m_launchButton.active && !m_boostPanel.IsShown;
+			if (canLaunch && (m_launchButton.wasReleased || ControllerMapping.isKeyDown("buttonA", true)))
 			{
 				launch(new Vector2(1f, 1f));
 			}
-			else if (touchBegan)
+			else if (canLaunch && touchBegan)
 			{
-				Vector3 target = Main.m_mainCam.ScreenToWorldPoint(new Vector3(touchPos.x, touchPos.y, 0f));
+				Vector3 target = Main.m_mainCam.ScreenToWorldPoint(new Vector3(touchPos.x, touchPos.y, m_scene.m_gameCamera.m_zoomDistance));
 				launch((Vector2)target - rabbid.m_pos);
 			}
 			m_isTouchHeld = false;
@@ -248,10 +250,30 @@ public class GameState : State
 		{
 			if (m_hasBlackHole && touchBegan)
 			{
-				rabbid.m_blackHole = Main.m_mainCam.ScreenToWorldPoint(new Vector3(touchPos.x, touchPos.y, 0f));
+				rabbid.m_blackHole = Main.m_mainCam.ScreenToWorldPoint(new Vector3(touchPos.x, touchPos.y, m_scene.m_gameCamera.m_zoomDistance));
 				rabbid.m_hasBlackHole = true;
 				m_hasBlackHole = false;
 			}
+			if (m_refillButton.isVisible && m_refillButton.wasReleased)
+			{
+				int[] prizes = GameDataBank.Instance.PrizesConfiguration.RefillFuelPrizes;
+				int prize = prizes[Mathf.Min(m_refillCount, prizes.Length - 1)];
+				if (Options.s_coins >= prize)
+				{
+					Options.SpendCoins(prize);
+					m_refillCount++;
+					MSDKTracking.numRefuel++;
+					rabbid.refillFuel(Config.fuelTankSize);
+					UiNotifications.OnActionCompleted(PopupAction.RefillFuel);
+				}
+				else
+				{
+					m_coinCounter.wobble();
+				}
+			}
+			if (m_refillButton.isVisible != (rabbid.HasJetpack && rabbid.m_fuel <= 0f))
+				m_refillButton.setVisibility(!m_refillButton.isVisible);
+
 			bool burn = m_isTouchHeld || ControllerMapping.isKeyPressed("buttonA", true);
 			rabbid.update(burn, Time.fixedDeltaTime);
 			Timer.TimerValue += Time.fixedDeltaTime;
@@ -271,16 +293,16 @@ public class GameState : State
 		FlyingRabbid rabbid = m_scene.m_flyingRabbid;
 		MissionParameters mission = Missions.GetCurrentMissionParameters();
 
-		float value = 0f;
+		float value = m_usedBoosts;
 		if (mission.MissionType == MissionType.REACH_DISTANCE)
 			value = m_scene.m_travelledDistance;
 		else if (mission.MissionType == MissionType.COLLECT_COINS)
 			value = m_scene.m_collectedCoins;
-		else if (mission.MissionType == MissionType.USE_BOOST)
-			value = m_usedBoosts >= mission.Target ? mission.Target * 1.5f : 0f;
 
 		int stars = 0;
-		if (value >= mission.Target * 1.5f)
+		if (mission.MissionType == MissionType.USE_BOOST)
+			stars = value >= mission.Target ? 3 : 0;
+		else if (value >= mission.Target * 1.5f)
 			stars = 3;
 		else if (value >= mission.Target * 1.25f)
 			stars = 2;
@@ -316,6 +338,7 @@ public class GameState : State
 		m_pauseButton.destroy();
 		m_shopButton.destroy();
 		m_launchButton.destroy();
+		m_refillButton.destroy();
 		for (int i = 0; i < BOOST_SLOT_COUNT; i++)
 		{
 			m_boostSlotButtons[i].destroy();
