@@ -20,13 +20,10 @@ public static class MSDK
 	public struct msdk_IAPProduct
 	{
 		public string m_productIdentifier;
-		public string m_title;
 		public float m_price;
-		public string m_formattedPrice;
 	}
 
 	public static Action<string> s_report;
-	public static bool s_initialized;
 	public static msdk_IAPProduct[] s_products = new msdk_IAPProduct[0];
 
 	private static void report(string line)
@@ -41,20 +38,12 @@ public static class MSDK
 		fields.mode = msdk_Mode.MSDK_DEBUG;
 	}
 
-	public static void msdk_Init(msdk_InitializationFields fields)
-	{
-		s_initialized = true;
-		report("init " + fields.mode);
-	}
+	public static void msdk_Init(msdk_InitializationFields fields) { report("init " + fields.mode); }
 
 	public static void msdk_Pause() { report("pause"); }
 	public static void msdk_Resume() { report("resume"); }
 
-	public static void msdk_Uninit()
-	{
-		s_initialized = false;
-		report("uninit");
-	}
+	public static void msdk_Uninit() { report("uninit"); }
 
 	public static string DeviceLanguageCode()
 	{

@@ -12,17 +12,12 @@ namespace UnityEngine
 		public Vector2 position;
 		public Vector2 deltaPosition;
 		public TouchPhase phase;
-		public int tapCount;
 	}
 
 	public enum KeyCode
 	{
 		None = 0,
-		Backspace = 8,
-		Return = 13,
 		Escape = 27,
-		Space = 32,
-		Menu = 319,
 		JoystickButton0 = 330,
 		JoystickButton1 = 331,
 		JoystickButton2 = 332,
@@ -84,7 +79,6 @@ namespace UnityEngine
 			touch.fingerId = fingerId;
 			touch.position = position;
 			touch.phase = phase;
-			touch.tapCount = 1;
 			s_touches.Add(touch);
 		}
 

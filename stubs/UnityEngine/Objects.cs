@@ -32,7 +32,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static T FindObjectOfType<T>() where T : Object { return FindObjectOfType(typeof(T)) as T; }
 
 		public static bool operator ==(Object a, Object b)
 		{
@@ -73,8 +72,6 @@ namespace UnityEngine
 
 		internal override bool isDestroyed { get { return m_destroyed; } }
 
-		public bool activeSelf { get { return active; } }
-		public void SetActive(bool value) { active = value; }
 
 		public Camera camera { get { return GetComponent<Camera>(); } }
 		public Light light { get { return GetComponent<Light>(); } }
@@ -100,7 +97,6 @@ namespace UnityEngine
 			return c;
 		}
 
-		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
 		public T GetComponent<T>() where T : Component
 		{
@@ -159,7 +155,6 @@ namespace UnityEngine
 		public Transform transform { get { return gameObject.transform; } }
 		public Camera camera { get { return gameObject.camera; } }
 		public Light light { get { return gameObject.light; } }
-		public T GetComponent<T>() where T : Component { return gameObject.GetComponent<T>(); }
 	}
 
 	public class Transform : Component
@@ -169,8 +164,6 @@ namespace UnityEngine
 		public Vector3 localScale = Vector3.one;
 		public Transform parent;
 
-		public Vector3 localPosition { get { return position; } set { position = value; } }
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 
 		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
 

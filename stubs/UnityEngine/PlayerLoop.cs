@@ -68,11 +68,6 @@ namespace UnityEngine
 			m_coroutines.RemoveAll(c => c.m_done);
 		}
 
-		public void StopAllCoroutines()
-		{
-			m_coroutines.Clear();
-		}
-
 		public void Invoke(string methodName, float time)
 		{
 			m_invokes.Add(new KeyValuePair<string, float>(methodName, Time.time + time));
@@ -81,11 +76,6 @@ namespace UnityEngine
 		public void CancelInvoke(string methodName)
 		{
 			m_invokes.RemoveAll(i => i.Key == methodName);
-		}
-
-		public bool IsInvoking(string methodName)
-		{
-			return m_invokes.Exists(i => i.Key == methodName);
 		}
 	}
 
