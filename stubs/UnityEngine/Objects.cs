@@ -133,8 +133,11 @@ namespace UnityEngine
 			foreach (Component c in m_components)
 			{
 				MonoBehaviour mb = c as MonoBehaviour;
-				if (mb != null)
+				if (!ReferenceEquals(mb, null))
+				{
+					PlayerLoop.call(mb, "OnDisable");
 					PlayerLoop.unregister(mb);
+				}
 			}
 		}
 
