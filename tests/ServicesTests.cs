@@ -44,6 +44,8 @@ public class ServicesTests
 		game.runFrames(10);
 		int coins = Options.s_coins;
 		Assert.True(coins < 5000 && Options.stat_powerLevel == 2 && !Options.pref_musicOn);
+		game.tap(60, 580);
+		Assert.True(game.runUntil("MainMenuState", 30));
 		PlayerLoop.sendToAll("OnApplicationPause", true);
 		game.runFrames(1);
 		PlayerPrefs.Save();
