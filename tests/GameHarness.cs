@@ -5,6 +5,8 @@ public class GameHarness
 {
 	public GameHarness(string prefsFile = null)
 	{
+		if (Main.m_sceneManager != null && Main.m_sceneManager.getCurrentScene() != null)
+			Main.m_sceneManager.getCurrentScene().destroy();
 		PlayerLoop.reset();
 		Screen.width = 960;
 		Screen.height = 640;
