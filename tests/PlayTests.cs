@@ -90,9 +90,20 @@ public class PlayTests
 	public void WinWithFewerThanThreeStarsKeepsNextMissionLocked()
 	{
 		GameHarness game = startMission(0, 12);
+		MissionParameters mission = Missions.GetCurrentMissionParameters();
+		int target = mission.Target;
 		toGameState(game);
 		game.tap(LAUNCH_X, LAUNCH_Y);
-		Assert.True(game.runUntil("SummaryState", 600));
+		game.runFrames(5);
+		mission.Target = 2000;
+		try
+		{
+			Assert.True(game.runUntil("SummaryState", 600));
+		}
+		finally
+		{
+			mission.Target = target;
+		}
 
 		Assert.True(Main.m_gameScene.m_lastMissionSucceeded);
 		Assert.InRange(Missions.getWonStarsCount(), 1, 2);

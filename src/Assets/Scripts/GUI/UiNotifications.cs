@@ -283,6 +283,12 @@ public static class UiNotifications
 
 		popupOnScreen = false;
 
+		if (popupType == PopupType.RemindBlackHole && clickedButton2)
+		{
+			Options.SpendCoins(int.Parse(s_popup.button2Text));
+			Options.tracking_shop_boughtBlackHoleCount++;
+		}
+
 		if (s_popup.m_callback != null)
 		{
 			s_popup.m_callback(false);
