@@ -8,14 +8,13 @@ using System.IO;
 
 namespace UnityEngine
 {
-	public enum RuntimePlatform { OSXEditor = 0, WindowsEditor = 7, IPhonePlayer = 8, Android = 11 }
+	public enum RuntimePlatform { OSXEditor = 0, Android = 11 }
 	public enum SystemLanguage { English = 10 }
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+	public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork = 2 }
 
 	public static class SleepTimeout
 	{
 		public const int NeverSleep = -1;
-		public const int SystemSetting = -2;
 	}
 
 	public static class Screen
@@ -100,7 +99,6 @@ namespace UnityEngine
 				case ".txt":
 				case ".xml":
 				case ".json":
-				case ".bytes":
 					TextAsset text = new TextAsset();
 					text.name = name;
 					text.text = File.ReadAllText(found);
@@ -112,7 +110,6 @@ namespace UnityEngine
 					return mat;
 				case ".wav":
 				case ".mp3":
-				case ".ogg":
 					AudioClip clip = new AudioClip();
 					clip.name = name;
 					clip.length = 2f;

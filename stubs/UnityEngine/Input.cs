@@ -50,8 +50,6 @@ namespace UnityEngine
 		private static string[] s_joysticks = new string[0];
 
 		public static Touch[] touches { get { return s_touches.ToArray(); } }
-		public static int touchCount { get { return s_touches.Count; } }
-		public static Touch GetTouch(int index) { return s_touches[index]; }
 
 		public static bool GetKey(KeyCode key) { return s_held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return s_down.Contains(key); }
@@ -93,8 +91,6 @@ namespace UnityEngine
 			if (s_held.Remove(key))
 				s_up.Add(key);
 		}
-
-		public static void setAxis(string axisName, float value) { s_axes[axisName] = value; }
 
 		public static void setJoystickNames(params string[] names) { s_joysticks = names; }
 

@@ -85,7 +85,6 @@ namespace UnityEngine
 		public static Color black { get { return new Color(0, 0, 0, 1); } }
 		public static Color yellow { get { return new Color(1, 0.92f, 0.016f, 1); } }
 
-		public static Color operator *(Color c, float d) { return new Color(c.r * d, c.g * d, c.b * d, c.a * d); }
 		public static bool operator ==(Color x, Color y) { return x.r == y.r && x.g == y.g && x.b == y.b && x.a == y.a; }
 		public static bool operator !=(Color x, Color y) { return !(x == y); }
 		public override bool Equals(object o) { return o is Color && this == (Color)o; }
@@ -114,7 +113,6 @@ namespace UnityEngine
 
 		public Vector3 min { get { return center - extents; } }
 		public Vector3 max { get { return center + extents; } }
-		public Vector3 size { get { return extents * 2f; } }
 	}
 
 	public static class Mathf

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3 }
 	public enum LightType { Spot, Directional, Point }
 
 	public class Object
@@ -275,10 +275,7 @@ namespace UnityEngine
 	{
 		public Texture mainTexture;
 		public Shader shader;
-		public Color color = Color.white;
-
 		public Material(Shader shader) { this.shader = shader; }
-		public Material(Material source) { mainTexture = source.mainTexture; shader = source.shader; name = source.name; color = source.color; }
 	}
 
 	public class AudioClip : Object

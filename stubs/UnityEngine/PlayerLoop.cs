@@ -21,7 +21,6 @@ namespace UnityEngine
 		internal string m_name;
 		internal Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
 		internal float m_resumeAt;
-		internal WWW m_www;
 		internal bool m_done;
 	}
 
@@ -148,7 +147,7 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in s_behaviours.ToArray())
 			{
 				foreach (Coroutine c in mb.m_coroutines.ToArray())
-					if (!c.m_done && Time.time >= c.m_resumeAt && (c.m_www == null || c.m_www.isDone))
+					if (!c.m_done && Time.time >= c.m_resumeAt)
 						step(c);
 				mb.m_coroutines.RemoveAll(c => c.m_done);
 
@@ -169,7 +168,6 @@ namespace UnityEngine
 
 		internal static void step(Coroutine c)
 		{
-			c.m_www = null;
 			while (c.m_stack.Count > 0)
 			{
 				IEnumerator routine = c.m_stack.Peek();
@@ -186,8 +184,6 @@ namespace UnityEngine
 				}
 				if (current is WaitForSeconds)
 					c.m_resumeAt = Time.time + ((WaitForSeconds)current).m_seconds;
-				else if (current is WWW)
-					c.m_www = (WWW)current;
 				else
 					c.m_resumeAt = Time.time + Time.deltaTime * 0.5f;
 				return;

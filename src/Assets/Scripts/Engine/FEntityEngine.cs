@@ -4,14 +4,12 @@ public class FEntityEngine
 {
 	public FEntity[] m_entities;
 	public Camera m_camera;
-	public int m_layer;
 
 	private static int s_serial;
 
 	public FEntityEngine(int maxEntities, Camera camera, int layer)
 	{
 		m_camera = camera;
-		m_layer = layer;
 		m_entities = new FEntity[maxEntities];
 		for (int i = 0; i < maxEntities; i++)
 			m_entities[i] = new FEntity();
@@ -224,7 +222,7 @@ public class FEntityEngine
 			for (int i = 0; i < m_entities.Length; i++)
 			{
 				FEntity entity = m_entities[i];
-				if (entity.alive && entity.visible && entity.logic != null && entity.touchData.enabled && entity.touchData.fingerId < 0
+				if (entity.alive && entity.visible && entity.logic != null && entity.touchData.enabled && (entity.touchData.fingerId < 0 || entity.touchData.fingerId == t.fingerId)
 					&& (top < 0 || entity.serial > m_entities[top].serial) && isInsideTouchArea(i, t.position))
 					top = i;
 			}

@@ -5,18 +5,11 @@ public class FSpriteEngine
 	public FSprite[] m_sprites;
 	public Material m_material;
 	public Camera m_camera;
-	public int m_layer;
-	public float m_textureWidth;
-	public float m_textureHeight;
-	public bool m_isWorldSpace;
-	public bool m_isDynamic;
 	public Vector3 m_offset;
-	public Shader m_shader;
 
 	public FSpriteEngine(Material material, Camera camera, int layer, int maxSprites, float textureWidth, float textureHeight, bool isWorldSpace, bool isDynamic, Shader shader)
 		: this(material, camera, layer, maxSprites, textureWidth, textureHeight, isWorldSpace, isDynamic)
 	{
-		m_shader = shader;
 	}
 
 	public FSpriteEngine(Material material, Camera camera, int layer, int maxSprites, float textureWidth, float textureHeight, bool isWorldSpace, bool isDynamic, Vector3 offset)
@@ -29,11 +22,6 @@ public class FSpriteEngine
 	{
 		m_material = material;
 		m_camera = camera;
-		m_layer = layer;
-		m_textureWidth = textureWidth;
-		m_textureHeight = textureHeight;
-		m_isWorldSpace = isWorldSpace;
-		m_isDynamic = isDynamic;
 		m_sprites = new FSprite[maxSprites];
 		for (int i = 0; i < maxSprites; i++)
 			m_sprites[i] = new FSprite();

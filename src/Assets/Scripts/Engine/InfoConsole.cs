@@ -4,12 +4,12 @@ public static class InfoConsole
 {
 	private const int MAX_LINES = 50;
 
-	public static List<string> m_lines = new List<string>();
+	public static List<string> s_lines = new List<string>();
 
 	public static void Log(string text, InfoConsoleCategory category)
 	{
-		m_lines.Add(category + ": " + text);
-		if (m_lines.Count > MAX_LINES)
-			m_lines.RemoveAt(0);
+		s_lines.Add(category + ": " + text);
+		if (s_lines.Count > MAX_LINES)
+			s_lines.RemoveAt(0);
 	}
 }

@@ -285,7 +285,7 @@ public static class UiNotifications
 
 		if (popupType == PopupType.RemindBlackHole && clickedButton2)
 		{
-			Options.SpendCoins(int.Parse(s_popup.button2Text));
+			Options.SpendCoins(GameDataBank.Instance.ConsumableItemsConfiguration.GetConsumableItemConf(ConsumableItemId.BLACK_HOLE).Prize);
 			Options.tracking_shop_boughtBlackHoleCount++;
 		}
 

@@ -12,7 +12,6 @@ public class FlyingRabbid
 	public bool m_hasBeenLaunched;
 	public bool m_isBurning;
 	public bool m_hasTouchedPlanet;
-	public int m_touchedPlanet = -1;
 	public bool m_isFrozen;
 	public bool m_hasLeftSystem;
 	public bool m_hasBlackHole;
@@ -102,7 +101,6 @@ public class FlyingRabbid
 			if (distance < planet.size)
 			{
 				m_hasTouchedPlanet = true;
-				m_touchedPlanet = i;
 			}
 			if (distance - planet.size < Config.freezeDistance)
 				isNearPlanet = true;
@@ -120,10 +118,6 @@ public class FlyingRabbid
 						refillFuel(planet.gasTanks * Config.gasFromFloatingTanks);
 					}
 				}
-			}
-			else
-			{
-				m_isInReach[i] = false;
 			}
 		}
 
