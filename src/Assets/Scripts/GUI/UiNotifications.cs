@@ -50,8 +50,6 @@ public static class UiNotifications
 		popup.button2Text = button2Text;
 		popup.m_action = action;
 		popup.m_pauseGameWhileDisplayed = pauseGameWhileDisplayed;
-		popup.m_pulseEntityIds = pulseEntityIds;
-		popup.m_pulseEntityEngines = pulseEntityEngines;
 		popup.m_callback = callback;
 		popup.m_boxPositionX = boxPositionX;
 		popup.m_boxPositionY = boxPositionY;
@@ -95,6 +93,11 @@ public static class UiNotifications
 				return Options.tracking_shop_boughtBlackHoleCount > s_oldBlackHoleCount;
 		}
 		return s_actionCompleted;
+	}
+
+	public static bool isPausingGame()
+	{
+		return popupOnScreen && s_popup.m_pauseGameWhileDisplayed;
 	}
 
 	public static void updateLogic()

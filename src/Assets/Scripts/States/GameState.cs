@@ -275,8 +275,11 @@ public class GameState : State
 				m_refillButton.setVisibility(!m_refillButton.isVisible);
 
 			bool burn = m_isTouchHeld || ControllerMapping.isKeyPressed("buttonA", true);
-			rabbid.update(burn, Time.fixedDeltaTime);
-			Timer.TimerValue += Time.fixedDeltaTime;
+			if (!UiNotifications.isPausingGame())
+			{
+				rabbid.update(burn, Time.fixedDeltaTime);
+				Timer.TimerValue += Time.fixedDeltaTime;
+			}
 			if (rabbid.HasEnded)
 			{
 				endMission();
