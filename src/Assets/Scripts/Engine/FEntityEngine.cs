@@ -168,16 +168,8 @@ public class FEntityEngine
 			FEntity entity = m_entities[i];
 			if (entity.alive && entity.logic != null)
 				entity.logic.update();
-			if (!entity.alive)
-				continue;
-			foreach (FTween tween in entity.tweens.ToArray())
-			{
-				if (!tween.hasStarted(time))
-					continue;
-				applyTween(i, tween.property, tween.valueAt(time));
-				if (tween.isFinished(time))
-					entity.tweens.Remove(tween);
-			}
+			if (entity.alive && entity.tweens.Count > 0)
+				FTween.advance(entity.tweens, time, i, applyTween);
 		}
 	}
 

@@ -60,10 +60,14 @@ public class FFontEngine
 
 	public int createString(string text, Vector2 pos, float scale, FAlign hAlign = FAlign.LEFT, FAlign vAlign = FAlign.CENTER)
 	{
+		return addString(new StringData(), text, pos, scale, hAlign, vAlign);
+	}
+
+	private int addString(StringData data, string text, Vector2 pos, float scale, FAlign hAlign, FAlign vAlign)
+	{
 		int anchorId = m_spriteEngine.addSprite(pos, new FFrame(0, 0, 0, 0));
 		if (anchorId < 0)
 			return -1;
-		StringData data = new StringData();
 		m_strings[anchorId] = data;
 		createString(anchorId, text, scale, hAlign, vAlign);
 		return anchorId;
@@ -117,15 +121,10 @@ public class FFontEngine
 
 	public int createDropShadowString(string text, Vector2 pos, float scale, Color color, FAlign hAlign, FAlign vAlign)
 	{
-		int anchorId = m_spriteEngine.addSprite(pos, new FFrame(0, 0, 0, 0));
-		if (anchorId < 0)
-			return -1;
 		StringData data = new StringData();
 		data.dropShadow = true;
 		data.color = color;
-		m_strings[anchorId] = data;
-		createString(anchorId, text, scale, hAlign, vAlign);
-		return anchorId;
+		return addString(data, text, pos, scale, hAlign, vAlign);
 	}
 
 	public void updateDropShadowString(int id, string text, float scale, Color color, FAlign hAlign, FAlign vAlign)

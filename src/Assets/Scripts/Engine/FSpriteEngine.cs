@@ -177,16 +177,8 @@ public class FSpriteEngine
 		for (int i = 0; i < m_sprites.Length; i++)
 		{
 			FSprite sprite = m_sprites[i];
-			if (!sprite.alive || sprite.tweens.Count == 0)
-				continue;
-			foreach (FTween tween in sprite.tweens.ToArray())
-			{
-				if (!tween.hasStarted(time))
-					continue;
-				applyTween(i, tween.property, tween.valueAt(time));
-				if (tween.isFinished(time))
-					sprite.tweens.Remove(tween);
-			}
+			if (sprite.alive && sprite.tweens.Count > 0)
+				FTween.advance(sprite.tweens, time, i, applyTween);
 		}
 	}
 

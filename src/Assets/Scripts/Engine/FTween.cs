@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 public class FTween
@@ -17,6 +19,18 @@ public class FTween
 		to = _to;
 		duration = _duration;
 		startTime = Time.time + _delay;
+	}
+
+	public static void advance(List<FTween> tweens, float time, int id, Action<int, TweenProperty, Vector3> apply)
+	{
+		foreach (FTween tween in tweens.ToArray())
+		{
+			if (!tween.hasStarted(time))
+				continue;
+			apply(id, tween.property, tween.valueAt(time));
+			if (tween.isFinished(time))
+				tweens.Remove(tween);
+		}
 	}
 
 	public bool hasStarted(float time)
