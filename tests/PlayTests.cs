@@ -207,6 +207,7 @@ public class PlayTests
 		Assert.Equal(Options.getPlayerFuel(), fuel);
 
 		game.tap(LAUNCH_X, LAUNCH_Y);
+		game.runFrames(2);
 		Input.setTouch(0, new Vector2(480f, 320f), TouchPhase.Began);
 		game.runFrames(1);
 		Input.setTouch(0, new Vector2(480f, 320f), TouchPhase.Stationary);

@@ -1,6 +1,7 @@
 // Stand-in for Unity's player loop and scripting runtime (UnityEngine): MonoBehaviour with coroutines and
-// Invoke, WaitForSeconds, Time, and the loop itself (Start once, FixedUpdate in 0.02 s steps, Update,
-// coroutines and Invoke timers, OnGUI), which the host and the tests drive frame by frame.
+// Invoke, WaitForSeconds, Time, and the loop itself (Start once, FixedUpdate in steps of the project's fixed
+// timestep of one frame, 1/30 s, Update, coroutines and Invoke timers, OnGUI), which the host and the tests drive
+// frame by frame.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -27,7 +28,7 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float deltaTime = 1f / 30f;
-		public static float fixedDeltaTime = 0.02f;
+		public static float fixedDeltaTime = 1f / 30f;
 		public static float timeScale = 1f;
 		public static float time;
 		public static float fixedTime;
