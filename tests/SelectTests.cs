@@ -24,6 +24,18 @@ public class SelectTests
 		game.runFrames(10);
 	}
 
+	private static GameHarness toMissions(bool pad)
+	{
+		GameHarness game = startAtTitle();
+		toSystems(game);
+		game.tap(105, 410);
+		Assert.True(game.runUntil("MenuMissionsSelectState", 30));
+		if (pad)
+			Input.setJoystickNames("Gamepad");
+		game.runFrames(5);
+		return game;
+	}
+
 	private static bool missionLocked(int mission)
 	{
 		return ((SelectMissionButton)((MenuMissionsSelectState)Main.m_menuScene.state_missionSelect).buttonDict["m_missionButtons[" + (mission + 1) + "]"]).isLocked;
@@ -169,5 +181,65 @@ public class SelectTests
 		Assert.Equal(1, PlayerPrefs.GetInt("SolarSystemUnlocked2"));
 		Assert.True(unlocked(1, 14));
 		Assert.NotEqual(1, PlayerPrefs.GetInt("SolarSystemUnlocked3"));
+	}
+
+	[Fact]
+	public void OneDpadPressMovesOnePlace()
+	{
+		GameHarness game = toMissions(true);
+		game.key(KeyCode.JoystickButton16);
+		Assert.Equal("m_missionButtons[2]", ControllerMapping.selectedButton);
+		game.key(KeyCode.JoystickButton14);
+		Assert.Equal("m_missionButtons[7]", ControllerMapping.selectedButton);
+	}
+
+	[Fact]
+	public void PadPressThatOpensAPopupDoesNotAnswerIt()
+	{
+		GameHarness game = toMissions(true);
+		List<string> billing = new List<string>();
+		MMPluginAndroid.s_report = billing.Add;
+		try
+		{
+			game.key(KeyCode.JoystickButton16);
+			game.key(KeyCode.JoystickButton0);
+			game.runFrames(5);
+			Assert.True(UiNotifications.popupOnScreen);
+			Assert.Empty(billing);
+			game.key(KeyCode.JoystickButton0);
+			game.runFrames(5);
+			Assert.Single(billing);
+			Assert.False(UiNotifications.popupOnScreen);
+		}
+		finally
+		{
+			MMPluginAndroid.s_report = null;
+		}
+	}
+
+	[Fact]
+	public void BackKeyOnMissionsGoesBackOneScreen()
+	{
+		GameHarness game = toMissions(false);
+		game.key(KeyCode.Escape);
+		Assert.True(game.runUntil("SolarSystemsState", 30));
+		game.runFrames(30);
+		Assert.Equal("SolarSystemsState", game.currentStateName());
+	}
+
+	[Fact]
+	public void PopupStillAnswersAfterHeaderBackTappedUnderIt()
+	{
+		GameHarness game = toMissions(false);
+		game.tap(325, 450);
+		game.runFrames(5);
+		Assert.True(UiNotifications.popupOnScreen);
+		game.tap(60, 580);
+		Assert.True(game.runUntil("SolarSystemsState", 30));
+		game.tap(320, 240);
+		game.runFrames(5);
+		Assert.False(UiNotifications.popupOnScreen);
+		game.tap(105, 410);
+		Assert.True(game.runUntil("MenuMissionsSelectState", 30));
 	}
 }

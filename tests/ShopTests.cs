@@ -66,27 +66,40 @@ public class ShopTests
 	}
 
 	[Fact]
+	public void OnePadPressBuysOneUpgrade()
+	{
+		GameHarness game = startInShop(500);
+		Input.setJoystickNames("Gamepad");
+		game.runFrames(1);
+		game.key(KeyCode.JoystickButton13);
+		game.key(KeyCode.JoystickButton0);
+		game.runFrames(2);
+		Assert.Equal(500 - Config.batUpgradePrize[0], Options.s_coins);
+		Assert.Equal(2, Options.stat_powerLevel);
+	}
+
+	[Fact]
 	public void HelmetIsBoughtOnceThenOnlyChosen()
 	{
 		GameHarness game = startInShop(500);
 		openCategory(game, 480);
-		game.tap(720, 448);
+		game.tap(776, 528);
 		game.runFrames(2);
 		Assert.Equal(350, Options.s_coins);
-		Assert.Equal(GearId.BLING_SAFETY_HELMET, RabbidItems.getPlayerSelectedHat());
+		Assert.Equal(GearId.BLING_SHADES, RabbidItems.getPlayerSelectedHat());
 
-		game.tap(720, 320);
+		game.tap(776, 372);
 		game.runFrames(2);
 		Assert.Equal(50, Options.s_coins);
 		Assert.Equal(GearId.BLING_TRAFFIC_CONE, RabbidItems.getPlayerSelectedHat());
 
-		game.tap(720, 448);
+		game.tap(776, 528);
 		game.runFrames(2);
-		game.tap(480, 448);
+		game.tap(630, 528);
 		game.runFrames(2);
 		Assert.Equal(50, Options.s_coins);
-		Assert.Equal(1, GearShop.getGearAmountBought(GearId.BLING_SAFETY_HELMET));
-		Assert.Equal(GearId.BLING_SAFETY_HELMET, RabbidItems.getPlayerSelectedHat());
+		Assert.Equal(1, GearShop.getGearAmountBought(GearId.BLING_SHADES));
+		Assert.Equal(GearId.BLING_SHADES, RabbidItems.getPlayerSelectedHat());
 	}
 
 	[Fact]
@@ -102,10 +115,10 @@ public class ShopTests
 		try
 		{
 			openCategory(game, 654);
-			game.tap(660, 448);
+			game.tap(738, 528);
 			game.runFrames(2);
 			Assert.Single(billing);
-			Assert.EndsWith("-1-700 -> unpaid", billing[0]);
+			Assert.EndsWith("-0-200 -> unpaid", billing[0]);
 			Assert.Contains("showToast 3", toasts);
 			Assert.Equal(0, Options.s_coins);
 		}

@@ -14,5 +14,6 @@ public class UiEntityBase
 	public virtual void destroy()
 	{
 		m_entityEngine.removeEntity(m_entityId);
+		m_entityId = -1;
 	}
 }

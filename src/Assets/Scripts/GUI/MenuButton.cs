@@ -4,7 +4,6 @@ public class MenuButton : ImageButton
 {
 	private const int BLINK_TICKS = 10;
 
-	public bool wasReleased;
 	public bool isDown;
 	public bool isVisible = true;
 	public bool disableSound;
@@ -13,7 +12,9 @@ public class MenuButton : ImageButton
 	private FFrame m_inactiveFrame;
 	private bool m_hasInactiveFrame;
 	private bool m_highlighted;
+	private bool m_wasReleased;
 	private bool m_releaseSeen;
+	private int m_releaseTick = -1;
 	private bool m_blink;
 	private int m_blinkTicks;
 	private int m_shortCutSpriteId = -1;
@@ -28,6 +29,16 @@ public class MenuButton : ImageButton
 	public MenuButton(FFrame frame, Vector2 pos, float scale, FEntityEngine entityEngine, FSpriteEngine spriteEngine)
 		: this(frame, pos, scale, entityEngine, spriteEngine, FAlign.CENTER, FAlign.CENTER, false)
 	{
+	}
+
+	public bool wasReleased
+	{
+		get { return m_wasReleased || m_releaseTick == Main.globalTicks; }
+		set
+		{
+			m_releaseTick = value ? Main.globalTicks : -1;
+			m_wasReleased = m_wasReleased && value;
+		}
 	}
 
 	public void setPressedFrame(FFrame frame)
@@ -158,7 +169,7 @@ public class MenuButton : ImageButton
 			case TouchEventType.release:
 				if (isDown)
 				{
-					wasReleased = true;
+					m_wasReleased = true;
 					m_releaseSeen = false;
 					if (!disableSound)
 						Main.m_soundEngine.playSound(AudioStorage.get(HSound.BUTTON), 1f, false);
@@ -175,11 +186,11 @@ public class MenuButton : ImageButton
 
 	public override void update()
 	{
-		if (wasReleased)
+		if (m_wasReleased)
 		{
 			if (m_releaseSeen)
 			{
-				wasReleased = false;
+				m_wasReleased = false;
 				m_releaseSeen = false;
 			}
 			else

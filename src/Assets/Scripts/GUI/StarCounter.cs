@@ -18,6 +18,8 @@ public class StarCounter : UiEntityBase
 
 	public override void destroy()
 	{
+		if (m_entityId < 0)
+			return;
 		m_fontEngine.removeStringWithAnchor(m_textId);
 		base.destroy();
 	}

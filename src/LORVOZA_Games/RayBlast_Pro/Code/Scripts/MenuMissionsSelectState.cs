@@ -93,6 +93,9 @@ public class MenuMissionsSelectState : State
     }
     
     private void handleController() {
+        if (UiNotifications.popupOnScreen) {
+            return;
+        }
         if (ControllerMapping.isKeyDown("dpad_up", true)) {
             handlekeys("up");
         } 
@@ -185,6 +188,7 @@ public class MenuMissionsSelectState : State
         
         if (m_missionSelectionScreen.m_headerBar.m_backButton.wasReleased || Main.BACK_KEY_PRESSED || ControllerMapping.isKeyDown("buttonB", true))
         {
+            Main.BACK_KEY_PRESSED = false;
             m_scene.m_stateMachine.changeState(m_scene.state_solarSystemSelect);
         } else if (m_shopButton.wasReleased || ControllerMapping.isKeyDown("buttonX", true)) {
             m_shopButton.playSound(ControllerMapping.isKeyDown("buttonX", true));
