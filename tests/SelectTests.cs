@@ -170,4 +170,28 @@ public class SelectTests
 		Assert.True(unlocked(1, 14));
 		Assert.NotEqual(1, PlayerPrefs.GetInt("SolarSystemUnlocked3"));
 	}
+
+	[Fact]
+	public void CancelledChargeToastsTracksAndAppliesNothing()
+	{
+		startAtTitle();
+		List<string> reports = new List<string>();
+		AndroidJavaObject.s_report = reports.Add;
+		MSDK.s_report = reports.Add;
+		MMPluginAndroid.s_answerCanceled = true;
+		int coins = Options.s_coins;
+		try
+		{
+			IAP.charge(IAP.Type.COINS_STARTERPACK, IAP.coinsPerPack[1]);
+		}
+		finally
+		{
+			MMPluginAndroid.s_answerCanceled = false;
+			AndroidJavaObject.s_report = null;
+			MSDK.s_report = null;
+		}
+		Assert.Contains("showToast 2", reports);
+		Assert.Contains(reports, l => l.StartsWith("event 7_IAP {") && l.Contains("StoreAction=User Canceled"));
+		Assert.Equal(coins, Options.s_coins);
+	}
 }

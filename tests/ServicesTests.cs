@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -141,5 +142,35 @@ public class ServicesTests
 		game.runFrames(1);
 		Input.releaseKey(KeyCode.JoystickButton0);
 		Assert.True(game.runUntil("SolarSystemsState", 60));
+	}
+
+	[Fact]
+	public void MenuLevelAndShopTimesOfASessionAddUpToTheTimePlayed()
+	{
+		GameHarness game = toTitleMenu(null);
+		PlayerLoop.sendToAll("OnApplicationPause", false);
+		game.runFrames(1);
+		Thread.Sleep(100);
+		game.tap(100, 68);
+		Assert.True(game.runUntil("MenuGearState", 90));
+		Thread.Sleep(100);
+		game.key(KeyCode.Escape);
+		Assert.True(game.runUntil("MainMenuState", 90));
+		Main.selectedSolarSystem = 0;
+		Main.selectedMission = 0;
+		Main.m_sceneManager.changeScene(Main.m_gameScene);
+		Assert.True(game.runUntil("IntroState", 10));
+		game.tap(480, 320);
+		Assert.True(game.runUntil("GameState", 10));
+		Thread.Sleep(100);
+		game.tap(840, 120);
+		Assert.True(game.runUntil("SummaryState", 600));
+		game.runFrames(30);
+		game.tap(10, 590);
+		Assert.True(game.runUntil("MenuMissionsSelectState", 30));
+		Thread.Sleep(100);
+		PlayerLoop.sendToAll("OnApplicationQuit");
+		Assert.True(MSDKTracking.menuTime.TotalSeconds >= 0.2 && MSDKTracking.shopTime.TotalSeconds >= 0.1 && MSDKTracking.levelsTime.TotalSeconds >= 0.1);
+		Assert.InRange((MSDKTracking.calculateTotalPlayedTime() - MSDKTracking.SessionPlaytime).TotalSeconds, -1 / 30.0, 1 / 30.0);
 	}
 }

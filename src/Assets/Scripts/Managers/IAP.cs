@@ -31,6 +31,7 @@ public static class IAP
 
 	private static Action s_onSuccess;
 	private static Action s_onFailed;
+	private static Action s_onCanceled;
 
 	public static void charge(Type p_type)
 	{
@@ -52,16 +53,20 @@ public static class IAP
 	{
 		s_onSuccess = p_success;
 		s_onFailed = p_failed;
+		s_onCanceled = p_canceled;
 		MMPluginAndroid.onChargeSuccess += onChargeSuccess;
 		MMPluginAndroid.onChargeFailed += onChargeFailed;
+		MMPluginAndroid.onChargeCanceled += onChargeCanceled;
 	}
 
 	public static void unregisterChargeEvent(Action p_success, Action p_failed, Action p_canceled)
 	{
 		MMPluginAndroid.onChargeSuccess -= onChargeSuccess;
 		MMPluginAndroid.onChargeFailed -= onChargeFailed;
+		MMPluginAndroid.onChargeCanceled -= onChargeCanceled;
 		s_onSuccess = null;
 		s_onFailed = null;
+		s_onCanceled = null;
 	}
 
 	public static void removeOrderId(string p_orderId)
@@ -81,5 +86,11 @@ public static class IAP
 	{
 		InAppPurchasesManager.Instance.purchasingProducts.Remove(packName[(int)chargeType]);
 		s_onFailed();
+	}
+
+	private static void onChargeCanceled(string p_orderId)
+	{
+		InAppPurchasesManager.Instance.purchasingProducts.Remove(packName[(int)chargeType]);
+		s_onCanceled();
 	}
 }

@@ -67,6 +67,9 @@ public class GameState : State
 
 		m_scene.GameChrono.show();
 		AudioStorage.playMusic(HSound.BIGBANG_SPACEY_BASSPULSE64, Config.musicMaxVol, "gameMusic", true);
+		Main.timeDifference = MSDKTracking.calculateTotalMenuTime();
+		MSDKTracking.menuTime += Main.timeDifference;
+		MSDKTracking.totalMenuTime += Main.timeDifference;
 		MSDKTracking.firstTimeMissionStart = System.DateTime.Now;
 	}
 
@@ -335,6 +338,7 @@ public class GameState : State
 
 	public override void exit()
 	{
+		MSDKTracking.enteredInMenuTime = System.DateTime.Now;
 		m_coinCounter.destroy();
 		m_distanceMeter.destroy();
 		m_freezeMeter.destroy();

@@ -8,6 +8,9 @@ public class InGameGearState : State
 	{
 		MSDKTracking.numStoreVisit++;
 		MSDKTracking.enteredTimeInShop = System.DateTime.Now;
+		Main.timeDifference = MSDKTracking.calculateTotalMenuTime();
+		MSDKTracking.menuTime += Main.timeDifference;
+		MSDKTracking.totalMenuTime += Main.timeDifference;
 
 		m_scene = Main.m_gameScene;
 		UiNotifications.OnActionCompleted(PopupAction.OpenShop);
@@ -43,6 +46,7 @@ public class InGameGearState : State
 	public override void exit()
 	{
 		Input.ResetInputAxes();
+		MSDKTracking.enteredInMenuTime = System.DateTime.Now;
 		MSDKTracking.totalCoinsSpentInShop = 0;
 		GearShop.removeShop();
 		FTouchManager.flushTouches();
