@@ -242,4 +242,28 @@ public class SelectTests
 		game.tap(105, 410);
 		Assert.True(game.runUntil("MenuMissionsSelectState", 30));
 	}
+
+	[Fact]
+	public void CancelledChargeToastsTracksAndAppliesNothing()
+	{
+		startAtTitle();
+		List<string> reports = new List<string>();
+		AndroidJavaObject.s_report = reports.Add;
+		MSDK.s_report = reports.Add;
+		MMPluginAndroid.s_answerCanceled = true;
+		int coins = Options.s_coins;
+		try
+		{
+			IAP.charge(IAP.Type.COINS_STARTERPACK, IAP.coinsPerPack[1]);
+		}
+		finally
+		{
+			MMPluginAndroid.s_answerCanceled = false;
+			AndroidJavaObject.s_report = null;
+			MSDK.s_report = null;
+		}
+		Assert.Contains("showToast 2", reports);
+		Assert.Contains(reports, l => l.StartsWith("event 7_IAP {") && l.Contains("StoreAction=User Canceled"));
+		Assert.Equal(coins, Options.s_coins);
+	}
 }
