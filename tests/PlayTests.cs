@@ -276,6 +276,19 @@ public class PlayTests
 	}
 
 	[Fact]
+	public void PauseOverLaunchPromptAndResume()
+	{
+		GameHarness game = startMission(0, 0);
+		toGameState(game);
+		Assert.Equal(PopupType.TextWhileActionNotCompleted, UiNotifications.popupType);
+		game.tap(PAUSE_X, PAUSE_Y);
+		Assert.True(game.runUntil("PauseState", 10));
+		game.tap(RESUME_X, RESUME_Y);
+		Assert.True(game.runUntil("GameState", 10));
+		Assert.True(UiNotifications.popupOnScreen);
+	}
+
+	[Fact]
 	public void ForcePauseGoesToPauseInFlightAndResetsBeforeLaunch()
 	{
 		GameHarness game = startMission(0, 0);

@@ -40,7 +40,7 @@ public class PauseState : State
 
 	public override void execute()
 	{
-		if (UiNotifications.popupOnScreen)
+		if (UiNotifications.popupOnScreen && UiNotifications.popupType != PopupType.TextWhileActionNotCompleted)
 			return;
 
 		if (m_resumeButton.wasReleased || Main.BACK_KEY_PRESSED || ControllerMapping.isKeyDown("buttonB", true) || ControllerMapping.isKeyDown("buttonPause", true))
@@ -50,6 +50,7 @@ public class PauseState : State
 		}
 		else if (m_retryButton.wasReleased)
 		{
+			UiNotifications.OnActionCompleted(PopupAction.RefillFuel);
 			MSDKTracking.TryID++;
 			MSDKTracking.isMissionRetried = true;
 			m_scene.restart();
@@ -57,6 +58,8 @@ public class PauseState : State
 		}
 		else if (m_exitButton.wasReleased)
 		{
+			UiNotifications.OnActionCompleted(PopupAction.LaunchFlyingRabbit);
+			UiNotifications.OnActionCompleted(PopupAction.RefillFuel);
 			MSDKTracking.logEvent_LEVEL_STOP();
 			MSDKTracking.resetLevelStop();
 			MSDKTracking.TryID = 1;
