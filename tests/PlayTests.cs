@@ -206,8 +206,7 @@ public class PlayTests
 		float fuel = rabbid.m_fuel;
 		Assert.Equal(Options.getPlayerFuel(), fuel);
 
-		game.tap(LAUNCH_X, LAUNCH_Y);
-		game.runFrames(2);
+		game.tap(700f, 320f);
 		Input.setTouch(0, new Vector2(480f, 320f), TouchPhase.Began);
 		game.runFrames(1);
 		Input.setTouch(0, new Vector2(480f, 320f), TouchPhase.Stationary);
@@ -229,6 +228,29 @@ public class PlayTests
 		Assert.Equal(Config.fuelTankSize, rabbid.m_fuel);
 		Assert.Equal(coins - GameDataBank.Instance.PrizesConfiguration.RefillFuelPrizes[0], Options.s_coins);
 		Assert.False(UiNotifications.popupOnScreen);
+	}
+
+	private static float flightDistance(bool p_held)
+	{
+		GameHarness game = startMission(0, 2);
+		toGameState(game);
+		game.tap(700f, 320f);
+		Input.setTouch(0, new Vector2(480f, 320f), p_held ? TouchPhase.Began : TouchPhase.Ended);
+		game.runFrames(1);
+		Input.setTouch(0, new Vector2(480f, 320f), p_held ? TouchPhase.Stationary : TouchPhase.Ended);
+		game.runFrames(90);
+		Input.setTouch(0, new Vector2(480f, 320f), TouchPhase.Ended);
+		Assert.False(Main.m_gameScene.m_flyingRabbid.HasEnded);
+		Assert.Equal(p_held, Main.m_gameScene.m_flyingRabbid.m_fuel < Options.getPlayerFuel());
+		Assert.True(Main.m_gameScene.m_flyingRabbid.m_fuel > 0f);
+		return Main.m_gameScene.m_travelledDistance;
+	}
+
+	[Fact]
+	public void HeldTouchBurnsTheJetpackAndFliesFurther()
+	{
+		float distance = flightDistance(false);
+		Assert.True(flightDistance(true) > distance + 200f);
 	}
 
 	[Fact]
