@@ -230,9 +230,10 @@ public class PlayTests
 		Assert.False(UiNotifications.popupOnScreen);
 	}
 
-	private static float flightDistance(bool p_held)
+	private static float flightDistance(bool p_held, int p_rocketLevel = 1)
 	{
 		GameHarness game = startMission(0, 2);
+		Options.stat_rocketLevel = p_rocketLevel;
 		toGameState(game);
 		game.tap(700f, 320f);
 		Input.setTouch(0, new Vector2(480f, 320f), p_held ? TouchPhase.Began : TouchPhase.Ended);
@@ -250,7 +251,9 @@ public class PlayTests
 	public void HeldTouchBurnsTheJetpackAndFliesFurther()
 	{
 		float distance = flightDistance(false);
-		Assert.True(flightDistance(true) > distance + 200f);
+		float held = flightDistance(true);
+		Assert.True(held > distance + 200f);
+		Assert.True(flightDistance(true, 50) > held + 200f);
 	}
 
 	[Fact]

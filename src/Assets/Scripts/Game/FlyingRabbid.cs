@@ -77,7 +77,7 @@ public class FlyingRabbid
 		m_isBurning = burn && HasJetpack && m_fuel > 0f;
 		if (m_isBurning)
 		{
-			m_velocity += m_velocity.normalized * Config.burnSpeed;
+			m_velocity += m_velocity.normalized * Config.burnSpeed * (1f + ToolBox.getPositionBetween(Options.getPlayerRocketLevel(), 0, 50));
 			m_fuel -= Options.a_boostConsumption;
 			if (m_fuel <= 0f)
 			{

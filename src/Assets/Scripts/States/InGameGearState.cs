@@ -11,6 +11,12 @@ public class InGameGearState : State
 		Main.timeDifference = MSDKTracking.calculateTotalMenuTime();
 		MSDKTracking.menuTime += Main.timeDifference;
 		MSDKTracking.totalMenuTime += Main.timeDifference;
+		if (Main.m_gameScene.m_stateMachine.getPreviousState() == Main.m_gameScene.state_game)
+		{
+			Main.timeDifference = MSDKTracking.calculateMissionTime();
+			MSDKTracking.levelsTime += Main.timeDifference;
+			MSDKTracking.totalLevelsTime += Main.timeDifference;
+		}
 
 		m_scene = Main.m_gameScene;
 		UiNotifications.OnActionCompleted(PopupAction.OpenShop);

@@ -36,6 +36,8 @@ public class PauseState : State
 
 		Main.timeDifference = MSDKTracking.calculateMissionTime();
 		MSDKTracking.MissionTime += Main.timeDifference;
+		MSDKTracking.levelsTime += Main.timeDifference;
+		MSDKTracking.totalLevelsTime += Main.timeDifference;
 	}
 
 	public override void execute()
