@@ -7,6 +7,9 @@ using UnityEngine;
 public static class Program
 {
 	private static string s_lastState = "";
+	private static AudioSource s_music;
+	private static float s_musicVolume = -1f;
+	private static float s_musicVolumeShown = -1f;
 
 	public static int Main(string[] args)
 	{
@@ -100,6 +103,7 @@ public static class Program
 		{
 			PlayerLoop.runFrame();
 			printState();
+			printMusicVolume();
 			if (Application.isQuitting)
 				quit();
 		}
@@ -131,8 +135,28 @@ public static class Program
 	private static void music(AudioSource source, bool play)
 	{
 		string clip = source.clip != null ? source.clip.name : "";
-		if (source.loop || clip == "BigBang_Main_FullMix" || clip == "Chili_WithoutVocals_01" || clip == "BigBang_Spacey_BassPulse64")
+		bool music = clip == "BigBang_Main_FullMix" || clip == "Chili_WithoutVocals_01" || clip == "BigBang_Spacey_BassPulse64";
+		if (source.loop || music)
 			report("music " + (play ? "started " : "stopped ") + clip);
+		if (music && play)
+		{
+			s_music = source;
+			s_musicVolumeShown = -1f;
+		}
+		else if (source == s_music)
+			s_music = null;
+	}
+
+	private static void printMusicVolume()
+	{
+		if (s_music == null || !s_music.isPlaying)
+			return;
+		if (s_music.volume == s_musicVolume && s_music.volume != s_musicVolumeShown)
+		{
+			report("music volume " + s_music.volume);
+			s_musicVolumeShown = s_music.volume;
+		}
+		s_musicVolume = s_music.volume;
 	}
 
 	private static void quit()

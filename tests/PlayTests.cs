@@ -7,6 +7,7 @@ public class PlayTests
 	private const float PAUSE_X = 80f, PAUSE_Y = 480f;
 	private const float RESUME_X = 480f, RESUME_Y = 420f;
 	private const float RETRY_X = 950f, RETRY_Y = 590f;
+	private const float MUSIC_X = 360f, MUSIC_Y = 100f;
 
 	private static GameHarness startMission(int system, int mission)
 	{
@@ -311,6 +312,24 @@ public class PlayTests
 		game.tap(RESUME_X, RESUME_Y);
 		Assert.True(game.runUntil("GameState", 10));
 		Assert.True(UiNotifications.popupOnScreen);
+	}
+
+	[Fact]
+	public void MusicSwitchedOnInPauseIsHeardAfterResume()
+	{
+		GameHarness game = startMission(0, 0);
+		Options.pref_musicOn = false;
+		toGameState(game);
+		game.tap(PAUSE_X, PAUSE_Y);
+		Assert.True(game.runUntil("PauseState", 10));
+		game.tap(MUSIC_X, MUSIC_Y);
+		game.tap(RESUME_X, RESUME_Y);
+		Assert.True(game.runUntil("GameState", 10));
+		game.runFrames(100);
+		Assert.True(AudioStorage.playingMusicId >= 0);
+		Assert.Equal(Config.musicMaxVol, AudioStorage.MusicTargetVolume);
+		game.tap(LAUNCH_X, LAUNCH_Y);
+		game.runFrames(3);
 	}
 
 	[Fact]

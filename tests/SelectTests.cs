@@ -228,19 +228,23 @@ public class SelectTests
 	}
 
 	[Fact]
-	public void PopupStillAnswersAfterHeaderBackTappedUnderIt()
+	public void MissionsListWaitsWhileItsQuestionIsOpen()
 	{
-		GameHarness game = toMissions(false);
+		GameHarness game = toMissions(true);
 		game.tap(325, 450);
 		game.runFrames(5);
 		Assert.True(UiNotifications.popupOnScreen);
+		game.tap(230, 450);
 		game.tap(60, 580);
-		Assert.True(game.runUntil("SolarSystemsState", 30));
-		game.tap(320, 240);
+		game.key(KeyCode.JoystickButton2);
+		game.runFrames(5);
+		Assert.True(UiNotifications.popupOnScreen);
+		game.key(KeyCode.JoystickButton1);
 		game.runFrames(5);
 		Assert.False(UiNotifications.popupOnScreen);
-		game.tap(105, 410);
-		Assert.True(game.runUntil("MenuMissionsSelectState", 30));
+		Assert.Equal("MenuMissionsSelectState", game.currentStateName());
+		game.tap(230, 450);
+		Assert.True(game.runUntil("IntroState", 30));
 	}
 
 	[Fact]

@@ -88,6 +88,7 @@ public class PauseState : State
 		m_exitButton.destroy();
 		m_musicButton.destroy();
 		m_soundButton.destroy();
+		AudioStorage.setMusicVolume(Config.musicMaxVol);
 		MSDKTracking.firstTimeMissionStart = System.DateTime.Now;
 		FTouchManager.flushTouches();
 	}

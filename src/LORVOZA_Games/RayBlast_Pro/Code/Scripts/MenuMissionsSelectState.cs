@@ -93,9 +93,6 @@ public class MenuMissionsSelectState : State
     }
     
     private void handleController() {
-        if (UiNotifications.popupOnScreen) {
-            return;
-        }
         if (ControllerMapping.isKeyDown("dpad_up", true)) {
             handlekeys("up");
         } 
@@ -184,6 +181,9 @@ public class MenuMissionsSelectState : State
 
     public override void execute()
     {
+        if (UiNotifications.popupOnScreen) {
+            return;
+        }
         handleController();
         
         if (m_missionSelectionScreen.m_headerBar.m_backButton.wasReleased || Main.BACK_KEY_PRESSED || ControllerMapping.isKeyDown("buttonB", true))
