@@ -112,7 +112,7 @@ public class CoinCounter : UiEntityBase
 		{
 			updateCount();
 
-			m_fontEngine.m_spriteEngine.setSpritePosition(m_textSpriteId, new Vector2( -75.0f + m_offsetX, 0.0f ), true);
+			m_fontEngine.m_spriteEngine.setSpritePosition(m_textSpriteId, new Vector2( -75.0f + m_offsetX + m_afterZoomoffsetX, 0.0f ), true);
 		}
 	}
 
@@ -130,7 +130,7 @@ public class CoinCounter : UiEntityBase
 		{
 			updateCount();
 
-			m_fontEngine.m_spriteEngine.setSpritePosition(m_textSpriteId, new Vector2( -75.0f + m_offsetX, 0.0f ), true);
+			m_fontEngine.m_spriteEngine.setSpritePosition(m_textSpriteId, new Vector2( -75.0f + m_offsetX + m_afterZoomoffsetX, 0.0f ), true);
 		}
 	}
 
@@ -139,7 +139,7 @@ public class CoinCounter : UiEntityBase
 		m_coins = Options.s_coins - m_fakeCoinsMalus;
 		string coinText = m_coins.ToString();
 		m_fontEngine.updateDropShadowString(m_textSpriteId, coinText, 1.0f, Colors.coinCounterText, FAlign.RIGHT, FAlign.CENTER);
-		m_spriteEngine.setSpritePosition(m_coinSpriteId, new Vector3(-m_fontEngine.getStringWidth(coinText, 1.0f) - 100f + m_offsetX, 4), true);
+		m_spriteEngine.setSpritePosition(m_coinSpriteId, new Vector3(-m_fontEngine.getStringWidth(coinText, 1.0f) - 100f + m_offsetX + m_afterZoomoffsetX, 4), true);
 	}
 
 	public void wobble()

@@ -27,6 +27,24 @@ public class EngineTests
 	}
 
 	[Fact]
+	public void SpriteAttachedToAnotherParentNoLongerFollowsTheFirst()
+	{
+		FSpriteEngine engine = new FSpriteEngine(null, null, 8, 4, 64, 64, false, true);
+		FFrame frame = new FFrame(0, 0, 10, 10);
+		int first = engine.addSprite(Vector2.zero, frame);
+		int second = engine.addSprite(new Vector2(100, 0), frame);
+		int child = engine.addSprite(new Vector2(10, 0), frame);
+		engine.attachSprite(child, first);
+		engine.attachSprite(child, second);
+
+		engine.setSpritePosition(first, new Vector2(0, 50));
+		Assert.Equal(10f, engine.getSpritePosition(child).x);
+		Assert.Equal(0f, engine.getSpritePosition(child).y);
+		engine.removeSprite(first);
+		Assert.True(engine.m_sprites[child].alive);
+	}
+
+	[Fact]
 	public void EntityPositionTweenMovesItsSpritesAlong()
 	{
 		PlayerLoop.reset();

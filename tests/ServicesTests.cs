@@ -145,6 +145,24 @@ public class ServicesTests
 	}
 
 	[Fact]
+	public void LayoutWithClosingTagsLoadsAndADpadAxisPressActsOnceUntilReleased()
+	{
+		toTitleMenu(null);
+		ControllerMapping.loadControllerMappings("ClosingTags");
+		Assert.Equal("m_b", ControllerMapping.getID("ClosingTags", "m_a", "right"));
+		Assert.Equal("m_a", ControllerMapping.getID("ClosingTags", "m_b", "left"));
+
+		Input.setAxis("DPadHorizontal", -1f);
+		Assert.True(ControllerMapping.isKeyDown(ControllerMapping.DPAD_LEFT, false));
+		Assert.False(ControllerMapping.isKeyDown(ControllerMapping.DPAD_LEFT, false));
+		Input.setAxis("DPadHorizontal", 0f);
+		Assert.False(ControllerMapping.isKeyDown(ControllerMapping.DPAD_LEFT, false));
+		Input.setAxis("DPadHorizontal", -1f);
+		Assert.True(ControllerMapping.isKeyDown(ControllerMapping.DPAD_LEFT, false));
+		Input.setAxis("DPadHorizontal", 0f);
+	}
+
+	[Fact]
 	public void MenuLevelAndShopTimesOfASessionAddUpToTheTimePlayed()
 	{
 		GameHarness game = toTitleMenu(null);

@@ -63,6 +63,14 @@ public class ShopTests
 		Assert.True(wobbled);
 		Assert.Equal(60 - Config.batUpgradePrize[0], Options.s_coins);
 		Assert.Equal(2, Options.stat_powerLevel);
+
+		Options.ForceCoinValue(1000);
+		Options.stat_powerLevel = 5;
+		game.tap(152, 200);
+		game.runFrames(25);
+		Assert.Equal(1, RabbidItems.getBatItemLevel(false));
+		Assert.NotNull(GameObject.Find("NewItemFx(Clone)"));
+		Assert.Null(GameObject.Find("NewItemFx"));
 	}
 
 	[Fact]

@@ -100,7 +100,7 @@ public class ControllerMapping
 					}
 					
 				}
-				if(textReader.Name.Equals("button"))
+				if(textReader.Name.Equals("button") && textReader.NodeType == XmlNodeType.Element)
 				{
 					string bUtton_string = textReader.GetAttribute("name");
 					if(bUtton_string != null && bUtton_string!= string.Empty)
@@ -305,6 +305,19 @@ public class ControllerMapping
 		            return true;
 		        }
 		    }
+		}
+		else
+		{
+			if(dpadx < 0.1f && dpadx > -0.1f)
+			{
+				bDpadLeft = false;
+				bDpadRight = false;
+			}
+			if(dpady < 0.1f && dpady > -0.1f)
+			{
+				bDpadUp = false;
+				bDpadDown = false;
+			}
 		}
 		
 		if((dpadx <= -0.95f) && key.Equals(DPAD_LEFT))

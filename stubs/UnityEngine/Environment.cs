@@ -51,7 +51,7 @@ namespace UnityEngine
 		public static NetworkReachability internetReachability = NetworkReachability.NotReachable;
 		public static int targetFrameRate;
 		public static bool isQuitting;
-		public static string persistentDataPath = Path.Combine(Path.GetTempPath(), "rabbids-bigbang");
+		public static string persistentDataPath = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "rabbids-bigbang")).FullName;
 
 		public static void CaptureScreenshot(string filename)
 		{

@@ -94,6 +94,8 @@ namespace UnityEngine
 
 		public static void setJoystickNames(params string[] names) { s_joysticks = names; }
 
+		public static void setAxis(string axisName, float value) { s_axes[axisName] = value; }
+
 		internal static void endFrame()
 		{
 			s_down.Clear();

@@ -23,6 +23,15 @@ namespace UnityEngine
 
 		public static void DontDestroyOnLoad(Object target) { }
 
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+		{
+			GameObject copy = new GameObject(original.name + "(Clone)");
+			copy.active = ((GameObject)original).active;
+			copy.transform.position = position;
+			copy.transform.rotation = rotation;
+			return copy;
+		}
+
 		public static Object FindObjectOfType(Type type)
 		{
 			foreach (GameObject go in GameObject.s_alive)
@@ -247,6 +256,12 @@ namespace UnityEngine
 			m_startTime = Time.time;
 			if (s_onPlayStop != null)
 				s_onPlayStop(this, true);
+		}
+
+		public void PlayDelayed(float delay)
+		{
+			Play();
+			m_startTime += delay;
 		}
 
 		public void Stop()

@@ -144,9 +144,9 @@ public static class MSDKTracking
 	public static void initializeCountryUniqueIdNetworkType()
 	{
 
-		setPhoneID();
-		setCountry();
-		AndroidJavaClass NetworkState = new AndroidJavaClass("com.valdemex.NetworkState");
+		uniqueID = setPhoneID();
+		Country = setCountry();
+		using (AndroidJavaClass NetworkState = new AndroidJavaClass("com.valdemex.NetworkState"))
 		using (AndroidJavaClass UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
 		{
 			using (AndroidJavaObject context = UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
@@ -164,7 +164,7 @@ public static class MSDKTracking
 	public static String getAppVersion()
 	{
 
-		AndroidJavaClass NetworkState = new AndroidJavaClass("com.valdemex.NetworkState");
+		using (AndroidJavaClass NetworkState = new AndroidJavaClass("com.valdemex.NetworkState"))
 		using (AndroidJavaClass UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
 		{
 			using (AndroidJavaObject context = UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))

@@ -205,7 +205,7 @@ public static class AudioStorage
 				{
 					positionBetween = 1f;
 				}
-				AudioStorage.musicTargetVolume = AudioStorage.lastPlayedMusicVolume * num2 * positionBetween;
+				AudioStorage.musicTargetVolume = AudioStorage.lastPlayedMusicVolume * (num2 > 0f ? num2 : 1f) * positionBetween;
 				AudioStorage.fadeMusicTimer--;
 				if (AudioStorage.fadeMusicTimer <= 0)
 				{

@@ -29,7 +29,7 @@ public class FSoundEngine
 			m_sources[i].mute = m_muted && !isMusic;
 			m_sources[i].volume = volume;
 			m_isMusic[i] = isMusic;
-			m_sources[i].Play();
+			m_sources[i].PlayDelayed(delay);
 			m_soundsAlive++;
 			return i;
 		}

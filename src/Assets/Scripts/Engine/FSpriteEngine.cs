@@ -57,6 +57,8 @@ public class FSpriteEngine
 			return;
 		FSprite sprite = m_sprites[id];
 		Vector3 world = sprite.globalPos + sprite.localPos;
+		if (isAlive(sprite.parentId))
+			m_sprites[sprite.parentId].children.Remove(id);
 		sprite.parentId = parentId;
 		sprite.globalPos = getSpritePosition(parentId);
 		sprite.localPos = world - sprite.globalPos;

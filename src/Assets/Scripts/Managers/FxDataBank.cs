@@ -23,7 +23,7 @@ public class FxDataBank
 
 	public void PlayNewItemFx(Vector3 p_position)
 	{
-		m_newItemFx.transform.position = p_position;
-		m_newItemFx.active = true;
+		GameObject fx = (GameObject)Object.Instantiate(m_newItemFx, p_position, Quaternion.identity);
+		fx.active = true;
 	}
 }

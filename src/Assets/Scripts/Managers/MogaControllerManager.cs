@@ -19,8 +19,8 @@ public class MogaControllerManager
 
 	public void checkBtControllerStatus()
 	{
-		AndroidJavaClass ajc = new AndroidJavaClass("com.valdemex.mobilesdk.MobileSDKActivity");
-		m_isMogaControllerConnected = ajc.CallStatic<int>("getMogaConnectionState") == 1;
+		using (AndroidJavaClass ajc = new AndroidJavaClass("com.valdemex.mobilesdk.MobileSDKActivity"))
+			m_isMogaControllerConnected = ajc.CallStatic<int>("getMogaConnectionState") == 1;
 
 		m_isControllerConnected = false;
 		string[] names = Input.GetJoystickNames();

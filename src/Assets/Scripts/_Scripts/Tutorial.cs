@@ -14,6 +14,7 @@ public static class Tutorial
 	private static bool 				s_hasSeenBoostTuto		= false;
 	
 	private static bool 				s_hasSeenBlackHoleTuto	= false;
+	private static bool 				s_hasSeenBlackHoleShopTuto	= false;
 	private static bool 				s_hasBoughtBlackHole	= false;
 	
 	
@@ -167,7 +168,7 @@ public static class Tutorial
 			else if (Main.selectedMission == 14 && PlayerPrefs.GetInt(Missions.getMissionIdString(0, 14) + "_hasSeenTutorial") != 1 && !s_hasSeenBlackHoleTuto)
 			{
 				// Tell to buy the black hole if it has not been bought yet and the shop is opened
-				if (Options.tracking_shop_boughtBlackHoleCount == UiNotifications.s_oldBlackHoleCount && ((GameState)Main.m_gameScene.state_game).m_boostPanel.IsShown)
+				if (Options.tracking_shop_boughtBlackHoleCount == UiNotifications.s_oldBlackHoleCount && ((GameState)Main.m_gameScene.state_game).m_boostPanel.IsShown && !s_hasSeenBlackHoleShopTuto)
 				{
 					UiNotifications.nextPopupTimer = 0;
 					
@@ -237,6 +238,8 @@ public static class Tutorial
 							}
 							
 					}, 20f * Main.m_globalSizeScale, -110f * Main.m_globalSizeScale, 260f * Main.m_globalSizeScale, 60f * Main.m_globalSizeScale);
+					
+					s_hasSeenBlackHoleShopTuto = true;
 				}
 				// Otherwise tell to use it if the mission has been launched
 				else if (Main.m_gameScene.m_flyingRabbid.m_hasBeenLaunched)
@@ -321,8 +324,10 @@ public static class Tutorial
 							GearShop.CanChangeCategory = true;
 							GearShop.CanUpgradeJetpack = true;
 							
-							GearShop.m_coinCounter.m_button.setActive(true, true);
-							GearShop.m_headerBar.m_backButton.setActive(true, true);
+							if (GearShop.m_coinCounter.m_button != null)
+								GearShop.m_coinCounter.m_button.setActive(true, true);
+							if (GearShop.m_headerBar.m_backButton != null)
+								GearShop.m_headerBar.m_backButton.setActive(true, true);
 							
 							if (GearShop.m_upgradeBat != null && GearShop.m_upgradeBat.m_button != null)
 								GearShop.m_upgradeBat.m_button.Blink(false);
@@ -367,7 +372,8 @@ public static class Tutorial
 
 						gameState.m_pauseButton.setActive(false, !Main.isAmazonSetTopBox);
 						gameState.m_shopButton.setActive(false, true);
-						gameState.m_coinCounter.m_button.setActive(false, true);
+						if (gameState.m_coinCounter.m_button != null)
+							gameState.m_coinCounter.m_button.setActive(false, true);
 						gameState.m_launchButton.setActive(false, false);
 
 						foreach(MenuButton slotButton in gameState.BoostSlotButtons)
@@ -413,6 +419,7 @@ public static class Tutorial
 			{
 				// Notify the player has not bought the black hole yet
 				UiNotifications.s_oldBlackHoleCount = Options.tracking_shop_boughtBlackHoleCount;
+				s_hasSeenBlackHoleShopTuto = false;
 				
 				UiNotifications.nextPopupTimer = s_popupDisplayDelay;
 				
@@ -425,7 +432,8 @@ public static class Tutorial
 						
 						gameState.m_pauseButton.setActive(false, !Main.isAmazonSetTopBox);
 						gameState.m_shopButton.setActive(false, true);
-						gameState.m_coinCounter.m_button.setActive(false, true);
+						if (gameState.m_coinCounter.m_button != null)
+							gameState.m_coinCounter.m_button.setActive(false, true);
 						gameState.m_launchButton.setActive(false, false);
 						
 						foreach(MenuButton slotButton in gameState.BoostSlotButtons)

@@ -804,9 +804,10 @@ public class Main : MonoBehaviour
     {
         string filePath = Application.persistentDataPath + "/" + screenshotFileName;
         System.IO.FileInfo info = new System.IO.FileInfo(filePath);
-        if (info == null || !info.Exists)
+        while (info == null || !info.Exists)
         {
             yield return null;
+            info.Refresh();
         }
 
         AndroidJavaClass jc = new AndroidJavaClass(androidActivityClassName);
@@ -815,6 +816,7 @@ public class Main : MonoBehaviour
 
     public void doShare()
     {
+        System.IO.File.Delete(Application.persistentDataPath + "/" + screenshotFileName);
         Application.CaptureScreenshot(screenshotFileName);
         StartCoroutine("share");
 

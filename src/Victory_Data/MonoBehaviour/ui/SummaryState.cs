@@ -626,7 +626,7 @@ public class SummaryState
 														m_coinSpriteId = -1;
 														if (m_rewardTextId > -1)
 														{
-															m_fontEngine.removeStringWithAnchor(m_rewardTextId);
+															Main.m_fontEngineSmall.removeStringWithAnchor(m_rewardTextId);
 														}
 														m_rewardTextId = -1;
 														if (m_timerTextId > -1)
@@ -782,7 +782,7 @@ public class SummaryState
 		
 		if(m_panel!=null)
 		{	
-            if (m_shopButton.wasReleased || ControllerMapping.isKeyDown("buttonX", true))
+            if (m_shopButton.wasReleased || (ControllerMapping.isKeyDown("buttonX", true) && !UiNotifications.popupOnScreen && m_shopButton.isVisible))
 			{
 				m_shopButton.playSound(ControllerMapping.isKeyDown("buttonX", true));
 				m_scene.m_stateMachine.changeState(m_scene.state_inGameGear);
@@ -906,6 +906,7 @@ public class SummaryState
 		{
 			m_panel.destroy();
 			m_panel = null;
+			m_shopButton = null;
 		}
 		
 		if (m_missionCompleteRabbid != null)

@@ -206,6 +206,7 @@ public class MenuMissionsSelectState : State
                     {
                         Main.selectedMission = i;
                         Main.m_sceneManager.changeScene(Main.m_gameScene);
+                        break;
                     }
 
                     m_shopButton.setVisibility(false);

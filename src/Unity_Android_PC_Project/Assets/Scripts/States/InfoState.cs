@@ -76,7 +76,7 @@ public class InfoState : State
 			url = "http://policy.example/?a=PrivacyPolicy" + MSDKTracking.Country;
 			break;
 		case "BE":
-			if(MSDK.DeviceLanguageCode() == "DE")
+			if(MSDK.DeviceLanguageCode() == "NL")
 			{
 				url = "http://policy.example/?a=PrivacyPolicyNLBE";
 			}else if(MSDK.DeviceLanguageCode() == "FR"){
