@@ -55,7 +55,6 @@ namespace UnityEngine
 
 		public static void CaptureScreenshot(string filename)
 		{
-			Directory.CreateDirectory(persistentDataPath);
 			File.WriteAllBytes(Path.Combine(persistentDataPath, filename), new byte[0]);
 		}
 
