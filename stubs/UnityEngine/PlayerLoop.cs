@@ -118,8 +118,7 @@ namespace UnityEngine
 
 		public static void runFrame()
 		{
-			MonoBehaviour[] behaviours = s_behaviours.ToArray();
-			foreach (MonoBehaviour mb in behaviours)
+			foreach (MonoBehaviour mb in s_behaviours.ToArray())
 			{
 				if (!mb.m_started && mb.enabled)
 				{
