@@ -107,17 +107,17 @@ public class MainMenuState : State
 
 	private void handleKey(string direction)
 	{
-		string temp = ControllerMapping.getID(controllerStateName, ControllerMapping.selectedButton, direction);
-		if (temp != string.Empty)
+		string nextButton = ControllerMapping.getID(controllerStateName, ControllerMapping.selectedButton, direction);
+		if (nextButton != string.Empty)
 		{
 			Main.m_soundEngine.playSound(AudioStorage.get(HSound.ITEM_UPGRADE_1), 1, false);
-			MenuButton mb = getMenuButton(temp);
+			MenuButton mb = getMenuButton(nextButton);
 			mb.setScale(mb.m_scale * 1.2f);
 			mb.setHighligtedBackground(true);
 			mb = getMenuButton(ControllerMapping.selectedButton);
 			mb.setScale(mb.m_scale);
 			mb.setHighligtedBackground(false);
-			ControllerMapping.selectedButton = temp;
+			ControllerMapping.selectedButton = nextButton;
 		}
 		ControllerMapping.resetInput = true;
 	}
