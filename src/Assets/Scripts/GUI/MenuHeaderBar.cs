@@ -28,8 +28,7 @@ public class MenuHeaderBar
 		{
 			m_backButton = new MenuButton(FrameData.get(SpriteFrame.MENU_BACK), new Vector2(-Screen.width * 0.5f + 30 * Main.m_globalSizeScale, top), 0.5f, entityEngine, spriteEngine, FAlign.CENTER, FAlign.CENTER, false);
 			m_backButton.setPressedFrame(FrameData.get(SpriteFrame.MENU_BACK_PRESSED));
-			FFrame frame = FrameData.get(SpriteFrame.CONTROLLER_BUTTON_B);
-			m_backButton.addControllerShortCut(frame, new Vector2(m_backButton.touchSize.x / 3, -m_backButton.touchSize.y / 3), -1);
+			m_backButton.addControllerShortCut(FrameData.get(SpriteFrame.CONTROLLER_BUTTON_B), new Vector2(m_backButton.touchSize.x / 3, -m_backButton.touchSize.y / 3), -1);
 		}
 	}
 
