@@ -93,19 +93,19 @@ public class ControllerMapping
 						currentState = _state_string;
 					}
 					
-					string _defautButton_string = textReader.GetAttribute("defaultButton");
-					if(_defautButton_string != null)
+					string _defaultButton_string = textReader.GetAttribute("defaultButton");
+					if(_defaultButton_string != null)
 					{
-						_controllerState.defaultButton = _defautButton_string;
+						_controllerState.defaultButton = _defaultButton_string;
 					}
 					
 				}
 				if(textReader.Name.Equals("button") && textReader.NodeType == XmlNodeType.Element)
 				{
-					string bUtton_string = textReader.GetAttribute("name");
-					if(bUtton_string != null && bUtton_string!= string.Empty)
+					string _button_string = textReader.GetAttribute("name");
+					if(_button_string != null && _button_string!= string.Empty)
 					{
-						currentButton = bUtton_string;
+						currentButton = _button_string;
 					}
 					if(currentButton != null)
 					{
@@ -460,10 +460,10 @@ public class ControllerMapping
 	
 	public static float getMogaXaxis()
 	{
-		float axisY;
+		float axisX;
 		AndroidJavaClass ajc = new AndroidJavaClass("com.valdemex.mobilesdk.MobileSDKActivity");
-		axisY = ajc.CallStatic<float>("getMogaAxisX");
-		return axisY;
+		axisX = ajc.CallStatic<float>("getMogaAxisX");
+		return axisX;
 	}
 	
 	public static float getMogaYaxis()
