@@ -561,8 +561,8 @@ public class Main : MonoBehaviour
 
     public void Update()
     {
-        ControllerMapping.m_MoagakeyDownKeycode = ControllerMapping.getMogaKeyDown();
-        ControllerMapping.m_MoagakeyPressedKeycode = ControllerMapping.getMogaKeyPressed();
+        ControllerMapping.m_MogaKeyDownKeycode = ControllerMapping.getMogaKeyDown();
+        ControllerMapping.m_MogaKeyPressedKeycode = ControllerMapping.getMogaKeyPressed();
         ControllerMapping.m_MogaXaxis = ControllerMapping.getMogaXaxis();
         ControllerMapping.m_MogaYaxis = ControllerMapping.getMogaYaxis();
 

@@ -23,8 +23,8 @@ public class ControllerMapping
 	private static bool bDpadDown = false;
 	public static bool m_isMogaConnected = false;
 		
-	public static int m_MoagakeyDownKeycode = 0;
-	public static int m_MoagakeyPressedKeycode = 0;
+	public static int m_MogaKeyDownKeycode = 0;
+	public static int m_MogaKeyPressedKeycode = 0;
 	private static int m_mogaKeyCodes;
 	
 	public static float m_MogaXaxis = 0.0f;
@@ -191,7 +191,7 @@ public class ControllerMapping
 		
 		if(MogaControllerManager.Instance.m_isMogaControllerConnected)
 		{
-			return processMogaKeys (key, ControllerMapping.m_MoagakeyPressedKeycode, considerLeftStick);
+			return processMogaKeys (key, ControllerMapping.m_MogaKeyPressedKeycode, considerLeftStick);
 		}
 		float dpadx =Input.GetAxis("DPadHorizontal");
 		float dpady =Input.GetAxis("DPadVertical");
@@ -251,7 +251,7 @@ public class ControllerMapping
 		}
 		if(MogaControllerManager.Instance.m_isMogaControllerConnected)
 		{
-			return processMogaKeys (key, ControllerMapping.m_MoagakeyDownKeycode, considerLeftStick);
+			return processMogaKeys (key, ControllerMapping.m_MogaKeyDownKeycode, considerLeftStick);
 		}
 		
 		float dpadx =Input.GetAxis("DPadHorizontal");
@@ -370,7 +370,7 @@ public class ControllerMapping
 		
 		if(MogaControllerManager.Instance.m_isMogaControllerConnected)
 		{
-			return processMogaKeys (key, ControllerMapping.m_MoagakeyDownKeycode, considerLeftStick);
+			return processMogaKeys (key, ControllerMapping.m_MogaKeyDownKeycode, considerLeftStick);
 		}
 		KeyCode value = getKeyCode(key);
 		if(value != KeyCode.None)
