@@ -61,7 +61,7 @@ public class MenuMissionsSelectState : State
         Vector2 pos = new Vector2((m_shopButton.touchSize.x / 3) - frame.width, -((m_shopButton.touchSize.y / 3) - frame.height));
         m_shopButton.addControllerShortCut(frame, pos, -1);
         m_adminMode = ((Main)UnityEngine.Object.FindObjectOfType(typeof(Main))).AdminMode;
-        createButtonDictionay();
+        createButtonDictionary();
         if (!m_missionButtons[Main.selectedMission].isLocked) {
             setLevelSelectionBackground(m_missionButtons[Main.selectedMission], true);
         } else {
@@ -71,7 +71,7 @@ public class MenuMissionsSelectState : State
         
     }
     
-    private void createButtonDictionay() {
+    private void createButtonDictionary() {
         Debug.Log("Creating Dict...");
         buttonDict.Add("m_missionButtons[1]", m_missionButtons[0]);
         buttonDict.Add("m_missionButtons[2]", m_missionButtons[1]);
