@@ -69,14 +69,14 @@ public class SolarSystemsState : State
     
     private void handleKey(string direction) {
         MenuButton mb = null;
-        string temp = ControllerMapping.getID(controllerStateName, ControllerMapping.selectedButton, direction);
-        if (temp != string.Empty) {
+        string nextButtonName = ControllerMapping.getID(controllerStateName, ControllerMapping.selectedButton, direction);
+        if (nextButtonName != string.Empty) {
             Main.m_soundEngine.playSound(AudioStorage.get(HSound.ITEM_UPGRADE_1), 1, false);
-            mb = getMenuButton(temp);
+            mb = getMenuButton(nextButtonName);
             if (mb != null) {
                 mb.setScale(0.6f);
                 mb.setHighligtedBackground(true);
-            } else if (temp.Equals("m_selectedSystem")) {
+            } else if (nextButtonName.Equals("m_selectedSystem")) {
                 m_starMap.systems[m_starMap.m_selectedSystem].setHighlightedWorld(true);
             }
             mb = getMenuButton(ControllerMapping.selectedButton);
@@ -86,7 +86,7 @@ public class SolarSystemsState : State
             } else if (ControllerMapping.selectedButton.Equals("m_selectedSystem")) {
                 m_starMap.systems[m_starMap.m_selectedSystem].setHighlightedWorld(false);
             }            
-            ControllerMapping.selectedButton = temp;
+            ControllerMapping.selectedButton = nextButtonName;
             Debug.Log("mb " + ControllerMapping.selectedButton);
         }
     }
