@@ -3,7 +3,7 @@ using UnityEngine;
 
 public struct Popup
 {
-	public delegate void CallbackDelegate(bool m_beforeDisplay);
+	public delegate void CallbackDelegate(bool p_beforeDisplay);
 
 	public PopupType type;
 
