@@ -148,12 +148,12 @@ public class SummaryState
 		
 		m_resetButton.setPressedFrame(frame2);
 		
-		FFrame leftbounds_r1 = FrameData.get(SpriteFrame.CONTROLLER_BUTTON_R1_SHORT);
-		Vector2 rt_right = new Vector2(m_resetButton.touchSize.x / 16 - (leftbounds_r1.width * 2), 
-						-(m_resetButton.touchSize.y / 2 - leftbounds_r1.height));
+		FFrame r1ShortcutFrame = FrameData.get(SpriteFrame.CONTROLLER_BUTTON_R1_SHORT);
+		Vector2 shortcutOffset = new Vector2(m_resetButton.touchSize.x / 16 - (r1ShortcutFrame.width * 2), 
+						-(m_resetButton.touchSize.y / 2 - r1ShortcutFrame.height));
 	
 		
-		m_resetButton.addControllerShortCut(leftbounds_r1, rt_right, -1);
+		m_resetButton.addControllerShortCut(r1ShortcutFrame, shortcutOffset, -1);
 				
 		FFrame m_resetButtonFrame = FrameData.get(SpriteFrame.SYMBOL_RETRY);
 		m_resetButtonFrame.flipX = true;
@@ -275,11 +275,11 @@ public class SummaryState
 				m_shopButton = m_panel.addBasicButton(string.Empty, new Vector2(0.0f, 72.0f)*Main.m_globalSizeScale, 0.9f, 1.3f, 0.8f, true, SpriteFrame.MENU1_SHOP_BUTTON,false,null,1.2f);
 				m_shopButton.setPressedFrame(FrameData.get(SpriteFrame.SHOP_BUTTON_HIGHLIGHTED));
 				
-				FFrame leftbounds_x = FrameData.get(SpriteFrame.CONTROLLER_BUTTON_X);
-				rt_right = new Vector2(m_shopButton.touchSize.x / 3 - leftbounds_x.width, 
-						-(m_shopButton.touchSize.y / 3 - leftbounds_x.height));
+				FFrame xShortcutFrame = FrameData.get(SpriteFrame.CONTROLLER_BUTTON_X);
+				shortcutOffset = new Vector2(m_shopButton.touchSize.x / 3 - xShortcutFrame.width, 
+						-(m_shopButton.touchSize.y / 3 - xShortcutFrame.height));
 				
-				m_shopButton.addControllerShortCut(leftbounds_x, rt_right, -1);
+				m_shopButton.addControllerShortCut(xShortcutFrame, shortcutOffset, -1);
 
 				m_panel.animateIn();
 			}
