@@ -115,8 +115,8 @@ public class SummaryState
 		
 		m_exitButton.setOrder(100);
 		
-		int tmp = m_exitButton.addImage(FrameData.get(SpriteFrame.PAUSE_BACK_ICON), Vector2.zero);
-		m_spriteEngine.setSpriteOrder(tmp, 200, false);
+		int backIconSpriteId = m_exitButton.addImage(FrameData.get(SpriteFrame.PAUSE_BACK_ICON), Vector2.zero);
+		m_spriteEngine.setSpriteOrder(backIconSpriteId, 200, false);
 		
 		m_exitButton.scaleTouchAreaBy(1.5f);
 		
@@ -155,10 +155,10 @@ public class SummaryState
 		
 		m_resetButton.addControllerShortCut(r1ShortcutFrame, shortcutOffset, -1);
 				
-		FFrame m_resetButtonFrame = FrameData.get(SpriteFrame.SYMBOL_RETRY);
-		m_resetButtonFrame.flipX = true;
+		FFrame resetSymbolFrame = FrameData.get(SpriteFrame.SYMBOL_RETRY);
+		resetSymbolFrame.flipX = true;
 		
-		m_resetButtonSymbol = m_resetButton.addImage(m_resetButtonFrame, Vector2.zero);
+		m_resetButtonSymbol = m_resetButton.addImage(resetSymbolFrame, Vector2.zero);
 		m_scene.m_uiSpriteEngine3.setSpriteOrder(m_resetButtonSymbol, 200, false);
 		
 		m_resetButton.scaleTouchAreaBy(1.5f);
@@ -222,10 +222,10 @@ public class SummaryState
 			
 			m_nextButton.setPressedFrame(frame2);
 			
-			FFrame m_nextButtonFrame = FrameData.get(SpriteFrame.SYMBOL_NEXT);
-			m_nextButtonFrame.flipX = true;
+			FFrame nextSymbolFrame = FrameData.get(SpriteFrame.SYMBOL_NEXT);
+			nextSymbolFrame.flipX = true;
 
-			m_nextButtonSymbol = m_nextButton.addImage(m_nextButtonFrame, Vector2.zero);
+			m_nextButtonSymbol = m_nextButton.addImage(nextSymbolFrame, Vector2.zero);
 			m_scene.m_uiSpriteEngine3.setSpriteOrder(m_nextButtonSymbol, 200, false);
 			
 			m_nextButton.scaleTouchAreaBy(1.5f);
