@@ -3,7 +3,7 @@ using UnityEngine;
 public static class AudioStorage
 {
 	public const int MAX_FILES = 100;
-	public static AudioClip[] clips = new AudioClip[100];
+	public static AudioClip[] clips = new AudioClip[MAX_FILES];
 	public static int playingMusicId = -1;
 	public static HSound lastPlayedMusic;
 	public static float lastPlayedMusicVolume = 1f;
@@ -293,7 +293,7 @@ public static class AudioStorage
 
 	public static void flushSounds()
 	{
-		for (int i = 0; i < 100; i++)
+		for (int i = 0; i < MAX_FILES; i++)
 		{
 			if (AudioStorage.clips[i] != null)
 			{
