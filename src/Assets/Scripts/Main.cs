@@ -673,7 +673,7 @@ public class Main : MonoBehaviour
         Options.pref_musicOn = !Options.pref_musicOn;
         if (!Options.pref_musicOn)
         {
-            AudioStorage.fadetMusicToStop();
+            AudioStorage.fadeMusicToStop();
         }
         else
         {

@@ -127,15 +127,15 @@ public static class AudioStorage
 		}
 	}
 
-	public static void fadetMusicToStop()
+	public static void fadeMusicToStop()
 	{
 		AudioStorage.musicTargetVolume = 0f;
 		AudioStorage.hasToStop = true;
 	}
 
-	public static void fadetMusicToStopAndPlay(HSound music, float volume, string tag, bool loop)
+	public static void fadeMusicToStopAndPlay(HSound music, float volume, string tag, bool loop)
 	{
-		AudioStorage.fadetMusicToStop();
+		AudioStorage.fadeMusicToStop();
 		AudioStorage.enqueueMusic(music, volume, tag, loop);
 	}
 
