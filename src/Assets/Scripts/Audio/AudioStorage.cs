@@ -168,10 +168,10 @@ public static class AudioStorage
 	{
 		if (AudioStorage.playingMusicId >= 0)
 		{
-			float num = AudioStorage.musicVolume - AudioStorage.musicTargetVolume;
-			if (Mathf.Abs(num) >= 0.01f)
+			float volumeDelta = AudioStorage.musicVolume - AudioStorage.musicTargetVolume;
+			if (Mathf.Abs(volumeDelta) >= 0.01f)
 			{
-				AudioStorage.musicVolume -= num * 0.06f;
+				AudioStorage.musicVolume -= volumeDelta * 0.06f;
 				Main.m_soundEngine.setSoundVolume(AudioStorage.playingMusicId, AudioStorage.musicVolume);
 			}
 			else if (AudioStorage.musicTargetVolume == 0f && AudioStorage.hasToStop)
@@ -199,13 +199,13 @@ public static class AudioStorage
 			}
 			else
 			{
-				float positionBetween = ToolBox.getPositionBetween((float)AudioStorage.fadeMusicTimer, (float)(AudioStorage.fadeMusicPeriodTicks - AudioStorage.fadeMusicFadeTicks), (float)AudioStorage.fadeMusicPeriodTicks);
-				float num2 = 1f - ToolBox.getPositionBetween((float)AudioStorage.fadeMusicTimer, 0f, (float)AudioStorage.fadeMusicFadeTicks);
-				if (num2 > 0f)
+				float fadeOutFactor = ToolBox.getPositionBetween((float)AudioStorage.fadeMusicTimer, (float)(AudioStorage.fadeMusicPeriodTicks - AudioStorage.fadeMusicFadeTicks), (float)AudioStorage.fadeMusicPeriodTicks);
+				float fadeInFactor = 1f - ToolBox.getPositionBetween((float)AudioStorage.fadeMusicTimer, 0f, (float)AudioStorage.fadeMusicFadeTicks);
+				if (fadeInFactor > 0f)
 				{
-					positionBetween = 1f;
+					fadeOutFactor = 1f;
 				}
-				AudioStorage.musicTargetVolume = AudioStorage.lastPlayedMusicVolume * (num2 > 0f ? num2 : 1f) * positionBetween;
+				AudioStorage.musicTargetVolume = AudioStorage.lastPlayedMusicVolume * (fadeInFactor > 0f ? fadeInFactor : 1f) * fadeOutFactor;
 				AudioStorage.fadeMusicTimer--;
 				if (AudioStorage.fadeMusicTimer <= 0)
 				{
