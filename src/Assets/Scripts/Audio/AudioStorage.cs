@@ -199,8 +199,8 @@ public static class AudioStorage
 			}
 			else
 			{
-				float fadeOutFactor = ToolBox.getPositionBetween((float)AudioStorage.fadeMusicTimer, (float)(AudioStorage.fadeMusicPeriodTicks - AudioStorage.fadeMusicFadeTicks), (float)AudioStorage.fadeMusicPeriodTicks);
-				float fadeInFactor = 1f - ToolBox.getPositionBetween((float)AudioStorage.fadeMusicTimer, 0f, (float)AudioStorage.fadeMusicFadeTicks);
+				float fadeOutFactor = ToolBox.getPositionBetween(AudioStorage.fadeMusicTimer, AudioStorage.fadeMusicPeriodTicks - AudioStorage.fadeMusicFadeTicks, AudioStorage.fadeMusicPeriodTicks);
+				float fadeInFactor = 1f - ToolBox.getPositionBetween(AudioStorage.fadeMusicTimer, 0f, AudioStorage.fadeMusicFadeTicks);
 				if (fadeInFactor > 0f)
 				{
 					fadeOutFactor = 1f;
