@@ -137,8 +137,7 @@ public class Main : MonoBehaviour
         if (m_sceneManager != null)
         {
             ControllerMapping.resetInput = true;
-            GameScene currentScene = m_gameScene;
-            GameState currentInGameState = currentScene.state_game as GameState;
+            GameState currentInGameState = m_gameScene.state_game as GameState;
 
             if (pause)
             {
