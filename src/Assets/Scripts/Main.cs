@@ -299,7 +299,7 @@ public class Main : MonoBehaviour
 		// Set global parameters needed for later
         UnityEngine.QualitySettings.SetQualityLevel(m_defaultQualityLevel);
 		enabled = false;
-		Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
         // Coroutine to avoid the ANR
         StartCoroutine("InitializationCoroutine");
