@@ -146,7 +146,7 @@ public class Main : MonoBehaviour
                     if (m_menuScene.m_stateMachine.getCurrentState() == m_menuScene.state_menuGear || (m_gameScene != null && m_gameScene.m_stateMachine != null && m_gameScene.m_stateMachine.getCurrentState() == m_gameScene.state_inGameGear))
                     {
 
-                        Main.timeDifference = MSDKTracking.calculateTimespentinShop();
+                        Main.timeDifference = MSDKTracking.calculateTimeSpentInShop();
                         MSDKTracking.timeSpentInShop += Main.timeDifference;
                         MSDKTracking.shopTime += Main.timeDifference;
                         MSDKTracking.totalShopTime += Main.timeDifference;

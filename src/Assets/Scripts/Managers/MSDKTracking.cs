@@ -202,7 +202,7 @@ public static class MSDKTracking
 	/// Calculates the timespentin shop.
 	/// </summary>
 	/// <returns>The timespentin shop.</returns>
-	public static TimeSpan  calculateTimespentinShop(){
+	public static TimeSpan  calculateTimeSpentInShop(){
 
 		TimeSpan estimatedTotalShopTime = System.DateTime.Now - enteredTimeInShop;
 

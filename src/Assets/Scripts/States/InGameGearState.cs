@@ -34,7 +34,7 @@ public class InGameGearState : State
 			if (UiNotifications.popupOnScreen && UiNotifications.popupType != PopupType.TextWhileActionNotCompleted)
 				return;
 
-			Main.timeDifference = MSDKTracking.calculateTimespentinShop();
+			Main.timeDifference = MSDKTracking.calculateTimeSpentInShop();
 			MSDKTracking.timeSpentInShop += Main.timeDifference;
 			MSDKTracking.shopTime += Main.timeDifference;
 			MSDKTracking.totalShopTime += Main.timeDifference;

@@ -33,7 +33,7 @@ public class MenuGearState : State
             }
             ControllerMapping.isControllerBackKeyPressed = false;
             ControllerMapping.backControllReleased = false;
-			Main.timeDifference = MSDKTracking.calculateTimespentinShop();
+			Main.timeDifference = MSDKTracking.calculateTimeSpentInShop();
             MSDKTracking.timeSpentInShop += Main.timeDifference;
 			MSDKTracking.shopTime += Main.timeDifference;
 			MSDKTracking.totalShopTime += Main.timeDifference;
