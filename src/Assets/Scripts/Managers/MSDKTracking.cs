@@ -262,8 +262,7 @@ public static class MSDKTracking
 			if (time.Ticks % TimeSpan.TicksPerSecond != 0) {
 				tempTime[tempTime.Length - 1] = tempTime[tempTime.Length - 1].Substring(0, 2);
 			}
-			string timeToInt = string.Join(".", tempTime);
-			return timeToInt;
+			return string.Join(".", tempTime);
 		}
 	}
 
