@@ -252,7 +252,7 @@ public static class Options
 
 
 
-	public static void AddCoins(int p_coinToAdd, bool p_countAsCollected = true, bool p_countAsBougth = false) {
+	public static void AddCoins(int p_coinToAdd, bool p_countAsCollected = true, bool p_countAsBought = false) {
 		stat_coins += p_coinToAdd;
 
 		if (p_countAsCollected) {
@@ -260,13 +260,13 @@ public static class Options
 		}
 
 
-		if (p_countAsBougth) {
+		if (p_countAsBought) {
 			AchievementManager.Instance.IncrementTrackingField(AchievementManager.TrackingField.BoughtCoinCount, p_coinToAdd, false);
 		}
 	}
 
-	public static void SpendCoins(int p_cointToRemove) {
-		stat_coins -= p_cointToRemove;
+	public static void SpendCoins(int p_coinToRemove) {
+		stat_coins -= p_coinToRemove;
         if (stat_coins < 0)
         {
             stat_coins = 0;
