@@ -152,11 +152,11 @@ public static class Options
 	public static float getPlayerFuel()
 	{
 									// 0 à 50
-		float starPct 		= ToolBox.getPositionBetween(stat_fuelLevel, 0, 50);
+		float fuelLevelPct 		= ToolBox.getPositionBetween(stat_fuelLevel, 0, 50);
 		
 		float playerFuelDiff = Config.startFuelMinMax.y - Config.startFuelMinMax.x; 
 		
-		float playerFuel = Config.startFuelMinMax.x + playerFuelDiff * starPct;
+		float playerFuel = Config.startFuelMinMax.x + playerFuelDiff * fuelLevelPct;
 
         if (Main.selectedSolarSystem == 0 && Main.selectedMission == 3)
         {
@@ -189,10 +189,10 @@ public static class Options
 	public static float getPlayerBatSpin()
 	{
 				                                  // 0 à 50
-		float rocketLevelPct 	= ToolBox.getPositionBetween(stat_powerLevel, 0, 50);
+		float batLevelPct 	= ToolBox.getPositionBetween(stat_powerLevel, 0, 50);
 		
-		float rocketLevelDiff = a_rotMax - a_rotMin; 
-		return a_rotMin + rocketLevelDiff * rocketLevelPct;
+		float rotDiff = a_rotMax - a_rotMin; 
+		return a_rotMin + rotDiff * batLevelPct;
 	}
 	
 	public static float getPlayerRocketLevel()
