@@ -38,9 +38,9 @@ public class CreditScroller : UiEntityBase
 	
 	public static void loadCredits()
 	{
-		string[] spliter = {"\n"};
-		TextAsset fontFile = Resources.Load("Credits") as TextAsset;
-		lines = fontFile.text.Split(spliter, System.StringSplitOptions.None);
+		string[] splitter = {"\n"};
+		TextAsset creditsFile = Resources.Load("Credits") as TextAsset;
+		lines = creditsFile.text.Split(splitter, System.StringSplitOptions.None);
 	}
 	
 	public float createContent()
@@ -49,7 +49,7 @@ public class CreditScroller : UiEntityBase
 		
 		for (int i = 0; i < lines.Length; i++)
 		{
-			string line = lines[i] as string;
+			string line = lines[i];
 			
 			Color color = new Color(0.5f, 0.5f, 0.5f, 1.0f);
 			float size = 1.0f;
