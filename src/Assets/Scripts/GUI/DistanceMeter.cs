@@ -31,8 +31,8 @@ public class DistanceMeter : UiEntityBase
 			m_entityEngine.initEntityLogic(m_entityId, this);
 
 			// create label sprite
-			FFrame sdo = FrameData.get(SpriteFrame.DISTANCE_METER);
-			m_entityEngine.createEntitySprite( m_entityId, m_spriteEngine, Vector3.zero, sdo );
+			FFrame meterFrame = FrameData.get(SpriteFrame.DISTANCE_METER);
+			m_entityEngine.createEntitySprite( m_entityId, m_spriteEngine, Vector3.zero, meterFrame );
 
 
 			int textSpriteId;
@@ -40,7 +40,7 @@ public class DistanceMeter : UiEntityBase
 			m_entityEngine.addEntitySprite( m_entityId, textSpriteId, m_fontEngine.m_spriteEngine, true);
 			m_fontEngine.setStringColor(textSpriteId, ToolBox.getDoubleColor(255, 160, 2, 255));
 			
-			textFieldId = m_fontEngine.createString("", m_pos + sdo.offset, 0.85f, FAlign.LEFT, FAlign.CENTER);
+			textFieldId = m_fontEngine.createString("", m_pos + meterFrame.offset, 0.85f, FAlign.LEFT, FAlign.CENTER);
 			m_entityEngine.addEntitySprite( m_entityId, textFieldId, m_fontEngine.m_spriteEngine, true);
 			m_fontEngine.setStringColor(textFieldId, Colors.highscoreDisplayText);
 			
@@ -80,10 +80,10 @@ public class DistanceMeter : UiEntityBase
 	
 	public void animateSideways(int dir)
 	{
-		Vector2 vortex = new Vector2(50, 0) * dir * Main.m_globalSizeScale;
+		Vector2 offset = new Vector2(50, 0) * dir * Main.m_globalSizeScale;
 		Vector2 start = m_pos;
-		Vector2 end = m_pos + vortex;
-		m_pos += vortex;
+		Vector2 end = m_pos + offset;
+		m_pos += offset;
 		m_entityEngine.addEntityTween( m_entityId, TweenProperty.position, TweenStyle.in_out_cubic, start, end, 0.125f, dir > 0 ? 0.2f : 0f);
 	}
 	
