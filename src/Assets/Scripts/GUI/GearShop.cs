@@ -113,7 +113,7 @@ public static class GearShop
         }
         initGears();
         m_headerBar = new MenuHeaderBar(null, true, m_entityEngine, m_spriteEngine3, Main.m_fontEngineSmall);
-        m_coinCounter = new CoinCounter(new Vector2(Screen.width * 0.5f - 12f * Main.m_globalSizeScale, Screen.height * 0.5f - 18f * Main.m_globalSizeScale), m_entityEngine, m_spriteEngine, Main.m_fontEngineSmall, 0f, m_spriteEngine4, (int)0);
+        m_coinCounter = new CoinCounter(new Vector2(Screen.width * 0.5f - 12f * Main.m_globalSizeScale, Screen.height * 0.5f - 18f * Main.m_globalSizeScale), m_entityEngine, m_spriteEngine, Main.m_fontEngineSmall, 0f, m_spriteEngine4, 0);
         MSDKTracking.battingLVLEntering = RabbidItems.getBatItemLevel(false) + 1;
         MSDKTracking.propelerLVLEntering = RabbidItems.getRocketItemLevel(false) + 1;
         MSDKTracking.battingLVLLeaving = MSDKTracking.battingLVLEntering;
@@ -150,7 +150,7 @@ public static class GearShop
         m_catButtons = new MenuButton[GEAR_CATEGORIES];
         m_panel = new MenuPanelHoriz(new Vector2(0f, -(Screen.height * 0.5f + 38f * Main.m_globalSizeScale)), 14, m_entityEngine, p_shopSpriteEngine, Main.m_fontEngineSmall);
         float width = 87f * Main.m_globalSizeScale;
-        float offsetX = width * (float)m_catButtons.Length;
+        float offsetX = width * m_catButtons.Length;
 
         for (int i = 0; i < m_catButtons.Length; i++)
         {
@@ -174,7 +174,7 @@ public static class GearShop
             m_catButtons[i].setPressedFrame(FrameData.get(frame3));
             m_catButtons[i].setInActiveFrame(FrameData.get(frame3));
         }
-        float l1l2offsetX = width * (float)(m_catButtons.Length + 2);
+        float l1l2offsetX = width * (m_catButtons.Length + 2);
         FFrame l1l2frame = FrameData.get(SpriteFrame.CONTROLLER_BUTTON_L1_LONG);
         Vector2 l1pos = -((Vector2.up * -60f * Main.m_globalSizeScale) + new Vector2(-l1l2offsetX * 0.5f + width * (m_catButtons.Length + 1) + width * 0.5f, 0f));
         l1pos.y += -Screen.height * 0.5f - 38f * Main.m_globalSizeScale;
@@ -1088,7 +1088,7 @@ public static class GearShop
             }
 
             if (m_scrollerCanMove && !UiNotifications.popupOnScreen) {
-                float moveY = (float)FTouchManager.m_touches[touchId].deltaPosition.y;
+                float moveY = FTouchManager.m_touches[touchId].deltaPosition.y;
                 moveY *= 15f;
 
                 m_scrollerMoveDist += moveY;
