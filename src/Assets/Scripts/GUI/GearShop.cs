@@ -14,7 +14,7 @@ public static class GearShop
     private static FEntityEngine    m_entityEngine;
     private static FSpriteEngine    m_spriteEngine;
     private static FSpriteEngine    m_spriteEngine3;
-    public static  FSpriteEngine    m_spriteEngine4;
+    public static  FSpriteEngine    m_shopSpriteEngine;
     private static int              m_scrollerFrameEntityId			= -1;
     private static int              m_scrollerKnobSpriteId			= -1;
     private static Vector2          m_scrollerPos;
@@ -101,7 +101,7 @@ public static class GearShop
         m_entityEngine = entityEngine;
         m_spriteEngine = spriteEngine;
         m_spriteEngine3 = spriteEngine3;
-        m_spriteEngine4 = p_shopSpriteEngine;
+        m_shopSpriteEngine = p_shopSpriteEngine;
         m_scrollerScale = 0.5f;
 
         s_selectedHat = RabbidItems.getPlayerSelectedHat();
@@ -113,7 +113,7 @@ public static class GearShop
         }
         initGears();
         m_headerBar = new MenuHeaderBar(null, true, m_entityEngine, m_spriteEngine3, Main.m_fontEngineSmall);
-        m_coinCounter = new CoinCounter(new Vector2(Screen.width * 0.5f - 12f * Main.m_globalSizeScale, Screen.height * 0.5f - 18f * Main.m_globalSizeScale), m_entityEngine, m_spriteEngine, Main.m_fontEngineSmall, 0f, m_spriteEngine4, 0);
+        m_coinCounter = new CoinCounter(new Vector2(Screen.width * 0.5f - 12f * Main.m_globalSizeScale, Screen.height * 0.5f - 18f * Main.m_globalSizeScale), m_entityEngine, m_spriteEngine, Main.m_fontEngineSmall, 0f, m_shopSpriteEngine, 0);
         MSDKTracking.battingLVLEntering = RabbidItems.getBatItemLevel(false) + 1;
         MSDKTracking.propelerLVLEntering = RabbidItems.getRocketItemLevel(false) + 1;
         MSDKTracking.battingLVLLeaving = MSDKTracking.battingLVLEntering;
@@ -219,11 +219,11 @@ public static class GearShop
 
         if (m_scrollerFrameEntityId >= 0) {
             FFrame frame = FrameData.get(SpriteFrame.SHOP_SCROLLER_BOUNDS);
-            int spriteId = m_entityEngine.createEntitySprite(m_scrollerFrameEntityId, m_spriteEngine4, Vector3.zero, frame);
-            m_spriteEngine4.setSpriteScale(spriteId, Main.m_globalSizeScale * m_scrollerScale);
-            m_scrollerKnobSpriteId = m_entityEngine.createEntitySprite(m_scrollerFrameEntityId, m_spriteEngine4, Vector3.zero, FrameData.get(SpriteFrame.SHOP_SCROLLER_KNOB));
-            m_spriteEngine4.setSpriteOrder(m_scrollerKnobSpriteId, 500);
-            m_spriteEngine4.setSpriteScale(m_scrollerKnobSpriteId, Main.m_globalSizeScale * m_scrollerScale);
+            int spriteId = m_entityEngine.createEntitySprite(m_scrollerFrameEntityId, m_shopSpriteEngine, Vector3.zero, frame);
+            m_shopSpriteEngine.setSpriteScale(spriteId, Main.m_globalSizeScale * m_scrollerScale);
+            m_scrollerKnobSpriteId = m_entityEngine.createEntitySprite(m_scrollerFrameEntityId, m_shopSpriteEngine, Vector3.zero, FrameData.get(SpriteFrame.SHOP_SCROLLER_KNOB));
+            m_shopSpriteEngine.setSpriteOrder(m_scrollerKnobSpriteId, 500);
+            m_shopSpriteEngine.setSpriteScale(m_scrollerKnobSpriteId, Main.m_globalSizeScale * m_scrollerScale);
         }
     }
 
@@ -280,7 +280,7 @@ public static class GearShop
 
         Vector3 scrollerCamPos = m_scrollerCam.transform.position;
         float minOffsetY = -m_scrollerContentHeight + m_scrollerBounds.height * m_scrollerCamScale.y;
-        m_spriteEngine4.setSpritePosition(m_scrollerKnobSpriteId, new Vector2(Main.m_globalSizeScale * m_scrollerScale * 208f, m_scrollerBounds.y + 6f * Main.m_globalSizeScale - (scrollerCamPos.y / minOffsetY) *
+        m_shopSpriteEngine.setSpritePosition(m_scrollerKnobSpriteId, new Vector2(Main.m_globalSizeScale * m_scrollerScale * 208f, m_scrollerBounds.y + 6f * Main.m_globalSizeScale - (scrollerCamPos.y / minOffsetY) *
             ((m_scrollerBounds.height) - 40f * Main.m_globalSizeScale) - 40f * m_scrollerScale * Main.m_globalSizeScale));
     }
 
@@ -505,10 +505,10 @@ public static class GearShop
 
             m_scrollerCam.enabled = false;
             if (m_upgradeBat == null) {
-                m_upgradeBat = new MenuUpgradeGadget(UpgradeGadgetCategory.ARM, new Vector2(-Screen.width * 0.5f + 76f * Main.m_globalSizeScale, 0f), m_entityEngine, m_spriteEngine4, Main.m_fontEngineSmall, RabbidItems.getBatItemLevel(false) + 1, Config.batItemSteps.Length, RabbidItems.getNextBatPrize(), RabbidItems.getCurrentBatLevel(), 5);
+                m_upgradeBat = new MenuUpgradeGadget(UpgradeGadgetCategory.ARM, new Vector2(-Screen.width * 0.5f + 76f * Main.m_globalSizeScale, 0f), m_entityEngine, m_shopSpriteEngine, Main.m_fontEngineSmall, RabbidItems.getBatItemLevel(false) + 1, Config.batItemSteps.Length, RabbidItems.getNextBatPrize(), RabbidItems.getCurrentBatLevel(), 5);
             }
             if (m_upgradeRocket == null) {
-                m_upgradeRocket = new MenuUpgradeGadget(UpgradeGadgetCategory.ROCKET, new Vector2(Screen.width * 0.5f - 76f * Main.m_globalSizeScale, 0f), m_entityEngine, m_spriteEngine4, Main.m_fontEngineSmall, RabbidItems.getRocketItemLevel(false) + 1, Config.rocketItemSteps.Length, RabbidItems.getNextRocketPrize(), RabbidItems.getCurrentRocketLevel(), 5);
+                m_upgradeRocket = new MenuUpgradeGadget(UpgradeGadgetCategory.ROCKET, new Vector2(Screen.width * 0.5f - 76f * Main.m_globalSizeScale, 0f), m_entityEngine, m_shopSpriteEngine, Main.m_fontEngineSmall, RabbidItems.getRocketItemLevel(false) + 1, Config.rocketItemSteps.Length, RabbidItems.getNextRocketPrize(), RabbidItems.getCurrentRocketLevel(), 5);
             }
 
             m_rabbit.MoveTo(new Vector3(20f, -100f, 500f));
@@ -1136,7 +1136,7 @@ public static class GearShop
                 }
 
                 if (m_scrollerKnobSpriteId > 0 && m_scrollerContentHeight > 0f) {
-                    m_spriteEngine4.setSpritePosition(m_scrollerKnobSpriteId, new Vector2(Main.m_globalSizeScale * m_scrollerScale * 208f, m_scrollerBounds.y + 6f * Main.m_globalSizeScale - (scrollerCamPos.y / minOffsetY) *
+                    m_shopSpriteEngine.setSpritePosition(m_scrollerKnobSpriteId, new Vector2(Main.m_globalSizeScale * m_scrollerScale * 208f, m_scrollerBounds.y + 6f * Main.m_globalSizeScale - (scrollerCamPos.y / minOffsetY) *
                         ((m_scrollerBounds.height) - 40f * Main.m_globalSizeScale) - 40f * m_scrollerScale * Main.m_globalSizeScale));
                 }
             }
