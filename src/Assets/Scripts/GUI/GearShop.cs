@@ -167,12 +167,12 @@ public static class GearShop
             {
                 text = Strings.get(StringID.SHOP_CATEGORY_COINS);
             }
-            SpriteFrame frame2 = (i != (m_catButtons.Length - 1)) ? SpriteFrame.SHOP_NORMAL_TAB_BUTTON : SpriteFrame.SHOP_LAST_TAB_BUTTON;
-            SpriteFrame frame3 = (i != (m_catButtons.Length - 1)) ? SpriteFrame.SHOP_NORMAL_TAB_BUTTON_SELECTED : SpriteFrame.SHOP_LAST_TAB_BUTTON_SELECTED;
-            m_catButtons[i] = m_panel.addBasicButton(text, (((i == m_selectedCategory) ? (s_selectedCategoryButtonOffset * Main.m_globalSizeScale * 0.5f) : Vector2.zero) + (Vector2.up * 50f * Main.m_globalSizeScale)) + new Vector2(-offsetX * 0.5f + width * i + width * 0.5f, 0f), 1f, 1f, 0.8f, false, frame2, false, null, 0.7f);
+            SpriteFrame tabFrame = (i != (m_catButtons.Length - 1)) ? SpriteFrame.SHOP_NORMAL_TAB_BUTTON : SpriteFrame.SHOP_LAST_TAB_BUTTON;
+            SpriteFrame selectedTabFrame = (i != (m_catButtons.Length - 1)) ? SpriteFrame.SHOP_NORMAL_TAB_BUTTON_SELECTED : SpriteFrame.SHOP_LAST_TAB_BUTTON_SELECTED;
+            m_catButtons[i] = m_panel.addBasicButton(text, (((i == m_selectedCategory) ? (s_selectedCategoryButtonOffset * Main.m_globalSizeScale * 0.5f) : Vector2.zero) + (Vector2.up * 50f * Main.m_globalSizeScale)) + new Vector2(-offsetX * 0.5f + width * i + width * 0.5f, 0f), 1f, 1f, 0.8f, false, tabFrame, false, null, 0.7f);
             m_catButtons[i].setTextOffset(new Vector2((i == (m_catButtons.Length - 1)) ? 20f : -8f, -20f) * Main.m_globalSizeScale * 0.5f);
-            m_catButtons[i].setPressedFrame(FrameData.get(frame3));
-            m_catButtons[i].setInActiveFrame(FrameData.get(frame3));
+            m_catButtons[i].setPressedFrame(FrameData.get(selectedTabFrame));
+            m_catButtons[i].setInActiveFrame(FrameData.get(selectedTabFrame));
         }
         float l1l2offsetX = width * (m_catButtons.Length + 2);
         FFrame l1l2frame = FrameData.get(SpriteFrame.CONTROLLER_BUTTON_L1_LONG);
