@@ -174,15 +174,15 @@ public static class GearShop
             m_catButtons[i].setPressedFrame(FrameData.get(selectedTabFrame));
             m_catButtons[i].setInActiveFrame(FrameData.get(selectedTabFrame));
         }
-        float l1l2offsetX = width * (m_catButtons.Length + 2);
-        FFrame l1l2frame = FrameData.get(SpriteFrame.CONTROLLER_BUTTON_L1_LONG);
-        Vector2 l1pos = -((Vector2.up * -60f * Main.m_globalSizeScale) + new Vector2(-l1l2offsetX * 0.5f + width * (m_catButtons.Length + 1) + width * 0.5f, 0f));
+        float l1r1offsetX = width * (m_catButtons.Length + 2);
+        FFrame l1r1frame = FrameData.get(SpriteFrame.CONTROLLER_BUTTON_L1_LONG);
+        Vector2 l1pos = -((Vector2.up * -60f * Main.m_globalSizeScale) + new Vector2(-l1r1offsetX * 0.5f + width * (m_catButtons.Length + 1) + width * 0.5f, 0f));
         l1pos.y += -Screen.height * 0.5f - 38f * Main.m_globalSizeScale;
-        button_l1_long = new ImageButton(l1l2frame, l1pos, 0.75f, m_entityEngine, Main.m_shortCutSpriteEngine);
-        l1l2frame = FrameData.get(SpriteFrame.CONTROLLER_BUTTON_R1_LONG);
-        Vector2 r1pos = -((Vector2.up * -60f * Main.m_globalSizeScale) + new Vector2(-l1l2offsetX * 0.5f + width * 0f + width * 0.5f, 0f));
+        button_l1_long = new ImageButton(l1r1frame, l1pos, 0.75f, m_entityEngine, Main.m_shortCutSpriteEngine);
+        l1r1frame = FrameData.get(SpriteFrame.CONTROLLER_BUTTON_R1_LONG);
+        Vector2 r1pos = -((Vector2.up * -60f * Main.m_globalSizeScale) + new Vector2(-l1r1offsetX * 0.5f + width * 0f + width * 0.5f, 0f));
         r1pos.y += -Screen.height * 0.5f - 38f * Main.m_globalSizeScale;
-        button_r1_long = new ImageButton(l1l2frame, r1pos, 0.75f, m_entityEngine, Main.m_shortCutSpriteEngine);
+        button_r1_long = new ImageButton(l1r1frame, r1pos, 0.75f, m_entityEngine, Main.m_shortCutSpriteEngine);
 
         button_l1_long.active = false;
         button_r1_long.active = false;
