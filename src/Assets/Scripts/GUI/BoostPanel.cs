@@ -40,7 +40,7 @@ public class BoostPanel
 		m_selectedItem = p_item;
 		foreach (KeyValuePair<ConsumableItemId, MenuButton> item in m_menuButtons)
 		{
-			item.Value.setHighligtedBackground(item.Key == p_item);
+			item.Value.setHighlightedBackground(item.Key == p_item);
 		}
 	}
 

@@ -451,7 +451,7 @@ public static class GearShop
                             }
                             m_headerBar.m_backButton.setActive(true, false);
                             ControllerMapping.selectedButton = "m_catButtons[0]";
-                            m_catButtons[p_category].setHighligtedBackground(false);
+                            m_catButtons[p_category].setHighlightedBackground(false);
                             setActiveCategory(0);
                         }
                     });
@@ -599,7 +599,7 @@ public static class GearShop
             }
             if (selectedButton.Contains("m_catButtons"))
             {
-                m_catButtons[m_selectedCategory].setHighligtedBackground(false);
+                m_catButtons[m_selectedCategory].setHighlightedBackground(false);
                 m_catButtons[m_selectedCategory].setTextColor(s_categoryColor);
             }
             if (selectedScrollButton == 0)
@@ -613,7 +613,7 @@ public static class GearShop
                 }
                 if (m_selectedCategory > 1)
                 {
-                    m_scrollerButton[0].setHighligtedBackground(true);
+                    m_scrollerButton[0].setHighlightedBackground(true);
                 }                
                 if (!firstEnter)
                 {
@@ -641,9 +641,9 @@ public static class GearShop
                 {
                     if (selectedScrollButton < gearCountInCat[m_selectedCategory] - 1)
                     {                        
-                        m_scrollerButton[selectedScrollButton + 1].setHighligtedBackground(false);
+                        m_scrollerButton[selectedScrollButton + 1].setHighlightedBackground(false);
                     }                                                                       
-                    m_scrollerButton[selectedScrollButton].setHighligtedBackground(true);                    
+                    m_scrollerButton[selectedScrollButton].setHighlightedBackground(true);                    
                 }
                 m_scrollerMoveSpeed = buttonHeight;
                 canScroll = true;
@@ -686,16 +686,16 @@ public static class GearShop
                     {                        
                         if (selectedScrollButton > 0)
                         {                            
-                            m_scrollerButton[selectedScrollButton - 1].setHighligtedBackground(false);
+                            m_scrollerButton[selectedScrollButton - 1].setHighlightedBackground(false);
                         }
-                        m_scrollerButton[selectedScrollButton].setHighligtedBackground(true);                                                
+                        m_scrollerButton[selectedScrollButton].setHighlightedBackground(true);                                                
                     }                    
                     canScroll = true;
                 }
 
                 if (selectedButton.Contains("m_scrollerButtonLastCat"))
                 {
-                    m_catButtons[m_selectedCategory].setHighligtedBackground(true);
+                    m_catButtons[m_selectedCategory].setHighlightedBackground(true);
                     if (m_selectedCategory == 2)
                     {
                         m_catButtons[m_selectedCategory].setTextColor(s_selectedCategoryCoinColor);
@@ -734,7 +734,7 @@ public static class GearShop
                             {
                                 menuButton = (MenuButton)buttonDict[nextButton];
                                 menuButton.setScale(0.6f);
-                                menuButton.setHighligtedBackground(true);
+                                menuButton.setHighlightedBackground(true);
                                 selectedScrollButton = -1;
                             }
                             else if (nextButton.Contains("m_catButtons"))
@@ -742,7 +742,7 @@ public static class GearShop
                                 if (!selectedButton.Contains("m_scrollerButtonLastCat"))
                                 {
                                     menuButton = (MenuButton)buttonDict[selectedButton];
-                                    menuButton.setHighligtedBackground(false);
+                                    menuButton.setHighlightedBackground(false);
                                     menuButton.setScale(0.5f);
                                     menuButton = (MenuButton)buttonDict[nextButton];
                                     if (m_selectedCategory == 1)
@@ -751,9 +751,9 @@ public static class GearShop
                                     }
                                     else
                                     {
-                                        m_scrollerButton[selectedScrollButton].setHighligtedBackground(false);        
+                                        m_scrollerButton[selectedScrollButton].setHighlightedBackground(false);        
                                     }
-                                    menuButton.setHighligtedBackground(true);
+                                    menuButton.setHighlightedBackground(true);
                                     menuButton.wasReleased = true;
                                 }                                
                             }
@@ -761,14 +761,14 @@ public static class GearShop
                             {
                                 if (selectedButton.Contains("m_catButtons"))
                                 {
-                                    m_catButtons[m_selectedCategory].setHighligtedBackground(false);
+                                    m_catButtons[m_selectedCategory].setHighlightedBackground(false);
                                     m_catButtons[m_selectedCategory].setTextColor(Color.white);
                                 }
                                 else if (selectedButton.Contains("m_coinCounterCat"))
                                 {
                                     menuButton = (MenuButton)buttonDict[selectedButton];
                                     menuButton.setScale(0.5f);
-                                    menuButton.setHighligtedBackground(false);
+                                    menuButton.setHighlightedBackground(false);
                                     menuButton = (MenuButton)buttonDict[nextButton];
                                     if (m_selectedCategory == 1)
                                     {
@@ -777,7 +777,7 @@ public static class GearShop
                                     }
                                     else
                                     {
-                                        m_scrollerButton[selectedScrollButton].setHighligtedBackground(true);         
+                                        m_scrollerButton[selectedScrollButton].setHighlightedBackground(true);         
                                     }                                    
                                 }                                    
                             }
@@ -795,10 +795,10 @@ public static class GearShop
                 {
                     MenuButton menuButton = (MenuButton)buttonDict[selectedButton];
                     menuButton.setScale(0.5f);
-                    menuButton.setHighligtedBackground(false);
+                    menuButton.setHighlightedBackground(false);
                     menuButton = (MenuButton)buttonDict[nextButton];                    
                     menuButton.setScale(0.6f);
-                    menuButton.setHighligtedBackground(true);
+                    menuButton.setHighlightedBackground(true);
                 }
             }
         }
@@ -813,7 +813,7 @@ public static class GearShop
             if (selectedButton.Equals("m_coinCounterCat") && selectedScrollButton < 0)
             {
                 m_coinCounter.m_button.setScale(0.5f);
-                m_coinCounter.m_button.setHighligtedBackground(false);
+                m_coinCounter.m_button.setHighlightedBackground(false);
                 ControllerMapping.coinsControllReleased = true;
                 resetValues();
             }
@@ -876,7 +876,7 @@ public static class GearShop
                 return;
             }
             MenuButton menuButton = (MenuButton)buttonDict[selectedButton];
-            menuButton.setHighligtedBackground(false);
+            menuButton.setHighlightedBackground(false);
             if (selectedButton.Contains("m_backButton") || selectedButton.Contains("m_coinCounter"))
             {
                 menuButton.setScale(0.5f);                
@@ -887,7 +887,7 @@ public static class GearShop
             nextButton = ControllerMapping.getID(state, selectedButton, key);
             menuButton = (MenuButton)buttonDict[nextButton];
             Main.m_soundEngine.playSound(AudioStorage.get(HSound.ITEM_UPGRADE_1), 1f);
-            menuButton.setHighligtedBackground(true);
+            menuButton.setHighlightedBackground(true);
             menuButton.wasReleased = true;
         }
         else
@@ -907,9 +907,9 @@ public static class GearShop
                                 if (nextButton.Contains("m_catButtons"))
                                 {
                                     menuButton = (MenuButton)buttonDict[selectedButton];
-                                    menuButton.setHighligtedBackground(false);
+                                    menuButton.setHighlightedBackground(false);
                                     menuButton = (MenuButton)buttonDict[nextButton];
-                                    menuButton.setHighligtedBackground(true);
+                                    menuButton.setHighlightedBackground(true);
                                     menuButton.wasReleased = true;
                                 }
                                 else if (nextButton.Contains("m_upgrade"))
@@ -917,22 +917,22 @@ public static class GearShop
                                     menuButton = (MenuButton)buttonDict[selectedButton];
                                     if (selectedButton.Contains("m_upgrade"))
                                     {
-                                        menuButton.setHighligtedBackground(false);
+                                        menuButton.setHighlightedBackground(false);
                                     }
                                     else
                                     {
                                         menuButton.wasReleased = false;
                                     }
                                     menuButton = (MenuButton)buttonDict[nextButton];
-                                    menuButton.setHighligtedBackground(true);
+                                    menuButton.setHighlightedBackground(true);
                                 }
                                 else if (m_selectedCategory == 0)
                                 {
                                     menuButton = (MenuButton)buttonDict[selectedButton];
-                                    menuButton.setHighligtedBackground(false);
+                                    menuButton.setHighlightedBackground(false);
                                     menuButton = (MenuButton)buttonDict[nextButton];
                                     menuButton.setScale(0.6f);
-                                    menuButton.setHighligtedBackground(true);
+                                    menuButton.setHighlightedBackground(true);
                                 }                            
                             }
                         }
@@ -945,24 +945,24 @@ public static class GearShop
                                 {                                   
                                     menuButton = (MenuButton)buttonDict[selectedButton];
                                     menuButton.setScale(0.5f);
-                                    menuButton.setHighligtedBackground(false);
+                                    menuButton.setHighlightedBackground(false);
                                     menuButton = (MenuButton)buttonDict[nextButton];                                 
-                                    menuButton.setHighligtedBackground(true); 
+                                    menuButton.setHighlightedBackground(true); 
                                 }
                                 else if (nextButton.Equals("m_coinCounter") || nextButton.Equals("m_backButton"))
                                 {
                                     menuButton = (MenuButton)buttonDict[selectedButton];
                                     menuButton.setScale(0.5f);
-                                    menuButton.setHighligtedBackground(false);
+                                    menuButton.setHighlightedBackground(false);
                                     menuButton = (MenuButton)buttonDict[nextButton];
                                     if (nextButton.Equals("m_coinCounter") || nextButton.Equals("m_backButton"))
                                     {
                                         menuButton.setScale(0.6f);
-                                        menuButton.setHighligtedBackground(true);
+                                        menuButton.setHighlightedBackground(true);
                                     }
                                     else
                                     {
-                                        menuButton.setHighligtedBackground(true);
+                                        menuButton.setHighlightedBackground(true);
                                     }           
                                 }
                             }
@@ -986,7 +986,7 @@ public static class GearShop
                 }
                 else if (selectedButton.Equals("m_coinCounter"))
                 {
-                    menuButton.setHighligtedBackground(false);
+                    menuButton.setHighlightedBackground(false);
                     ControllerMapping.coinsControllReleased = true;                    
                 }
             }
@@ -998,7 +998,7 @@ public static class GearShop
                     menuButton.setScale(0.5f);
                     if (m_selectedCategory != 2)
                     {
-                        menuButton.setHighligtedBackground(false);
+                        menuButton.setHighlightedBackground(false);
                         ControllerMapping.coinsControllReleased = true;
                     }
                 }
@@ -1014,7 +1014,7 @@ public static class GearShop
         if (!s_canChangeCategory && ControllerMapping.selectedButton != "m_upgradeBat")
         {
             ControllerMapping.selectedButton = "m_upgradeBat";
-            m_upgradeBat.m_button.setHighligtedBackground(true);
+            m_upgradeBat.m_button.setHighlightedBackground(true);
         }
         if (UiNotifications.popupOnScreen && UiNotifications.popupType != PopupType.TextWhileActionNotCompleted) {
             return;

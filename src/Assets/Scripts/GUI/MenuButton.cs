@@ -88,7 +88,7 @@ public class MenuButton : ImageButton
 		m_spriteEngine.setSpriteScale(spriteId, scale * Main.m_globalSizeScale);
 	}
 
-	public void setHighligtedBackground(bool highlighted)
+	public void setHighlightedBackground(bool highlighted)
 	{
 		m_highlighted = highlighted;
 		updateFrame();

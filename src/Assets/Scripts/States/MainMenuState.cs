@@ -113,10 +113,10 @@ public class MainMenuState : State
 			Main.m_soundEngine.playSound(AudioStorage.get(HSound.ITEM_UPGRADE_1), 1, false);
 			MenuButton mb = getMenuButton(nextButton);
 			mb.setScale(mb.m_scale * 1.2f);
-			mb.setHighligtedBackground(true);
+			mb.setHighlightedBackground(true);
 			mb = getMenuButton(ControllerMapping.selectedButton);
 			mb.setScale(mb.m_scale);
-			mb.setHighligtedBackground(false);
+			mb.setHighlightedBackground(false);
 			ControllerMapping.selectedButton = nextButton;
 		}
 		ControllerMapping.resetInput = true;

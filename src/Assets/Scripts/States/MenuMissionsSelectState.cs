@@ -133,14 +133,14 @@ public class MenuMissionsSelectState : State
             if (buttonDict[ControllerMapping.selectedButton].GetType().ToString().Equals("MenuButton")) {
                 MenuButton mb = (MenuButton)buttonDict[ControllerMapping.selectedButton];
                 mb.setScale(0.5f);
-                mb.setHighligtedBackground(false);
+                mb.setHighlightedBackground(false);
                 if (buttonDict[ControllerMapping.getID("MenuMissionsSelectState", ControllerMapping.selectedButton, key)].GetType().ToString().Equals("SelectMissionButton")) {
                     SelectMissionButton sm = (SelectMissionButton)buttonDict[ControllerMapping.getID("MenuMissionsSelectState", ControllerMapping.selectedButton, key)];
                     setLevelSelectionBackground(sm, true);
                 } else {
                     mb = (MenuButton)buttonDict[ControllerMapping.getID("MenuMissionsSelectState", ControllerMapping.selectedButton, key)];
                     mb.setScale(0.6f);
-                    mb.setHighligtedBackground(true);
+                    mb.setHighlightedBackground(true);
                 }
             } else {
                 SelectMissionButton sm = (SelectMissionButton)buttonDict[ControllerMapping.selectedButton];
@@ -151,7 +151,7 @@ public class MenuMissionsSelectState : State
                 } else {
                     MenuButton mb =  (MenuButton)buttonDict[ControllerMapping.getID("MenuMissionsSelectState", ControllerMapping.selectedButton, key)];
                     mb.setScale(0.6f);
-                    mb.setHighligtedBackground(true);
+                    mb.setHighlightedBackground(true);
                 }
             }
             

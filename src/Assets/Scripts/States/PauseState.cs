@@ -31,8 +31,8 @@ public class PauseState : State
 		m_exitButton = createButton(SpriteFrame.PAUSE_BACK_ICON, new Vector2(0f, -50f * gs), Strings.get(StringID.EXIT));
 		m_musicButton = createButton(SpriteFrame.BUTTON_ICON_MUSIC, new Vector2(-60f * gs, -110f * gs), null);
 		m_soundButton = createButton(SpriteFrame.PAUSE_OTPIONS_SFX, new Vector2(60f * gs, -110f * gs), null);
-		m_musicButton.setHighligtedBackground(!Options.pref_musicOn);
-		m_soundButton.setHighligtedBackground(!Options.pref_soundsOn);
+		m_musicButton.setHighlightedBackground(!Options.pref_musicOn);
+		m_soundButton.setHighlightedBackground(!Options.pref_soundsOn);
 
 		Main.timeDifference = MSDKTracking.calculateMissionTime();
 		MSDKTracking.MissionTime += Main.timeDifference;
@@ -71,12 +71,12 @@ public class PauseState : State
 		else if (m_musicButton.wasReleased)
 		{
 			Main.toggleMusic(true);
-			m_musicButton.setHighligtedBackground(!Options.pref_musicOn);
+			m_musicButton.setHighlightedBackground(!Options.pref_musicOn);
 		}
 		else if (m_soundButton.wasReleased)
 		{
 			Main.toggleSounds();
-			m_soundButton.setHighligtedBackground(!Options.pref_soundsOn);
+			m_soundButton.setHighlightedBackground(!Options.pref_soundsOn);
 		}
 	}
 

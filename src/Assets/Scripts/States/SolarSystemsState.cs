@@ -75,14 +75,14 @@ public class SolarSystemsState : State
             mb = getMenuButton(nextButtonName);
             if (mb != null) {
                 mb.setScale(0.6f);
-                mb.setHighligtedBackground(true);
+                mb.setHighlightedBackground(true);
             } else if (nextButtonName.Equals("m_selectedSystem")) {
                 m_starMap.systems[m_starMap.m_selectedSystem].setHighlightedWorld(true);
             }
             mb = getMenuButton(ControllerMapping.selectedButton);
             if (mb != null) {
                 mb.setScale(0.5f);
-                mb.setHighligtedBackground(false);
+                mb.setHighlightedBackground(false);
             } else if (ControllerMapping.selectedButton.Equals("m_selectedSystem")) {
                 m_starMap.systems[m_starMap.m_selectedSystem].setHighlightedWorld(false);
             }            

@@ -370,7 +370,7 @@ public class SummaryState
 		}
 		
 		getMenuButton(ControllerMapping.selectedButton).setScale(0.6f);
-		getMenuButton(ControllerMapping.selectedButton).setHighligtedBackground(true);
+		getMenuButton(ControllerMapping.selectedButton).setHighlightedBackground(true);
 	}
 	
 	
@@ -399,10 +399,10 @@ public class SummaryState
 				// Play sound
 				Main.m_soundEngine.playSound(AudioStorage.get(HSound.ITEM_UPGRADE_1),1.0f,false);
 				getMenuButton (ControllerMapping.selectedButton).setScale(0.5f);
-				getMenuButton (ControllerMapping.selectedButton).setHighligtedBackground(false);
+				getMenuButton (ControllerMapping.selectedButton).setHighlightedBackground(false);
 				ControllerMapping.selectedButton = selectedButton;
 				tmpMenuButton.setScale(0.6f);
-				tmpMenuButton.setHighligtedBackground(true);
+				tmpMenuButton.setHighlightedBackground(true);
 			}
 			else
 			{
