@@ -284,31 +284,31 @@ public static class GearShop
             ((m_scrollerBounds.height) - 40f * Main.m_globalSizeScale) - 40f * m_scrollerScale * Main.m_globalSizeScale));
     }
 
-    private static bool isItemActive(int cat, int num) {
+    private static bool isItemActive(int cat, int index) {
         bool active = true;
-        if (s_gears[cat, num].type == GearType.SELECTABLE) {           
+        if (s_gears[cat, index].type == GearType.SELECTABLE) {           
             if (cat == 0) {                
-                active = RabbidItems.getBatItemLevel(false) >= ((int)s_gears[cat, num].id - 300);
+                active = RabbidItems.getBatItemLevel(false) >= ((int)s_gears[cat, index].id - (int)GearId.GEAR_BAT);
             }
             else if (cat == 1) {              
-                active = RabbidItems.getRocketItemLevel(false) >= ((int)s_gears[cat, num].id - 301);
+                active = RabbidItems.getRocketItemLevel(false) >= ((int)s_gears[cat, index].id - (int)GearId.GEAR_ROCKET);
             }
         }
         return active;
     }
 
-    public static void createScrollerButtons(int cat, int num, Vector2 pos) {
-        string name = s_gears[cat, num].name;
-        float prize = s_gears[cat, num].prize;
-        string formatedPrize = s_gears[cat, num].formatedPrize;
-        int quantity = s_gears[cat, num].quantity;
-        SpriteFrame iconFrame = s_gears[cat, num].icon;
+    public static void createScrollerButtons(int cat, int index, Vector2 pos) {
+        string name = s_gears[cat, index].name;
+        float prize = s_gears[cat, index].prize;
+        string formatedPrize = s_gears[cat, index].formatedPrize;
+        int quantity = s_gears[cat, index].quantity;
+        SpriteFrame iconFrame = s_gears[cat, index].icon;
 
-        bool isBought = (isGearBought(s_gears[cat, num].id) && s_gears[cat, num].type != GearType.COINS) || prize == 0f;
+        bool isBought = (isGearBought(s_gears[cat, index].id) && s_gears[cat, index].type != GearType.COINS) || prize == 0f;
         bool hasHat = false;
-        bool isActive = isItemActive(cat, num);
-        if (s_gears[cat, num].type == GearType.SELECTABLE && cat == 1) {
-            hasHat = (s_selectedHat == s_gears[cat, num].id);
+        bool isActive = isItemActive(cat, index);
+        if (s_gears[cat, index].type == GearType.SELECTABLE && cat == 1) {
+            hasHat = (s_selectedHat == s_gears[cat, index].id);
         }
 
         FFrame frame = FrameData.get(SpriteFrame.SHOP_SCROLLER_LINE_BACKGROUND);
@@ -347,24 +347,24 @@ public static class GearShop
 
         if (!isBought || formatedPrize != string.Empty) {
             if (m_selectedCategory == 1) {
-                m_scrollerBuyButton[num] = new MenuButton(FrameData.get(SpriteFrame.SHOP_BUY_HELMET_BUTTON), pos + new Vector2(120f, 0f) * Main.m_globalSizeScale, s_itemLineScale, m_scrollerEntityEngine, m_scrollerSpriteEngine);
-                m_scrollerBuyButton[num].m_spriteEngine.setSpriteOrder(m_scrollerBuyButton[num].spriteId, 300);
-                m_scrollerBuyButton[num].addShadowText(formatedPriceStr, new Vector2(10f, 0f) * Main.m_globalSizeScale, Main.m_globalSizeScale * 0.7f, m_scrollerFontEngine, FAlign.CENTER, FAlign.CENTER, s_coinPriceColor);
-                m_scrollerBuyButton[num].scaleTouchAreaBy(0.6f);
-                m_scrollerBuyButton[num].disableSound = true;
+                m_scrollerBuyButton[index] = new MenuButton(FrameData.get(SpriteFrame.SHOP_BUY_HELMET_BUTTON), pos + new Vector2(120f, 0f) * Main.m_globalSizeScale, s_itemLineScale, m_scrollerEntityEngine, m_scrollerSpriteEngine);
+                m_scrollerBuyButton[index].m_spriteEngine.setSpriteOrder(m_scrollerBuyButton[index].spriteId, 300);
+                m_scrollerBuyButton[index].addShadowText(formatedPriceStr, new Vector2(10f, 0f) * Main.m_globalSizeScale, Main.m_globalSizeScale * 0.7f, m_scrollerFontEngine, FAlign.CENTER, FAlign.CENTER, s_coinPriceColor);
+                m_scrollerBuyButton[index].scaleTouchAreaBy(0.6f);
+                m_scrollerBuyButton[index].disableSound = true;
             }
             else {
-                m_scrollerBuyButton[num] = new MenuButton(FrameData.get(SpriteFrame.SHOP_BUY_COINS_BUTTON), pos + new Vector2(90f, 0f) * Main.m_globalSizeScale, s_itemLineScale, m_scrollerEntityEngine, m_scrollerSpriteEngine);
-                m_scrollerBuyButton[num].m_spriteEngine.setSpriteOrder(m_scrollerBuyButton[num].spriteId, 300);
-                m_scrollerBuyButton[num].addShadowText(formatedPriceStr, new Vector2(0f, 0f) * Main.m_globalSizeScale, Main.m_globalSizeScale * 0.7f, m_scrollerFontEngine, FAlign.CENTER, FAlign.CENTER, s_priceColor);
-                m_scrollerBuyButton[num].scaleTouchAreaBy(0.6f);
+                m_scrollerBuyButton[index] = new MenuButton(FrameData.get(SpriteFrame.SHOP_BUY_COINS_BUTTON), pos + new Vector2(90f, 0f) * Main.m_globalSizeScale, s_itemLineScale, m_scrollerEntityEngine, m_scrollerSpriteEngine);
+                m_scrollerBuyButton[index].m_spriteEngine.setSpriteOrder(m_scrollerBuyButton[index].spriteId, 300);
+                m_scrollerBuyButton[index].addShadowText(formatedPriceStr, new Vector2(0f, 0f) * Main.m_globalSizeScale, Main.m_globalSizeScale * 0.7f, m_scrollerFontEngine, FAlign.CENTER, FAlign.CENTER, s_priceColor);
+                m_scrollerBuyButton[index].scaleTouchAreaBy(0.6f);
 
-                FFrame frame2 = FrameData.get((SpriteFrame)(415 + num));
-                Vector2 offset = new Vector2(m_scrollerBuyButton[num].touchSize.x - frame2.width * 0.85f * Main.m_globalSizeScale, m_scrollerBuyButton[num].touchSize.y - frame2.height * 0.5f * Main.m_globalSizeScale);
-                m_scrollerBuyButton[num].addImage(frame2, offset, 1f, 1000);
+                FFrame frame2 = FrameData.get(SpriteFrame.SHOP_DISCOUNT_ICON_1 + index);
+                Vector2 offset = new Vector2(m_scrollerBuyButton[index].touchSize.x - frame2.width * 0.85f * Main.m_globalSizeScale, m_scrollerBuyButton[index].touchSize.y - frame2.height * 0.5f * Main.m_globalSizeScale);
+                m_scrollerBuyButton[index].addImage(frame2, offset, 1f, 1000);
             }
         }
-        else if (m_selectedCategory == 1 && RabbidItems.getPlayerSelectedHat() != s_gears[cat, num].id) {
+        else if (m_selectedCategory == 1 && RabbidItems.getPlayerSelectedHat() != s_gears[cat, index].id) {
             id = button.addShadowText(Strings.get(StringID.SHOP_ITEM_IN_STOCK), new Vector2(120f, 0f) * Main.m_globalSizeScale, (Main.m_globalSizeScale), m_scrollerFontEngine, FAlign.CENTER, FAlign.CENTER, s_instockTextColor);
         }
 
@@ -380,7 +380,7 @@ public static class GearShop
             m_scrollerSpriteEngine.setSpriteScale(id, 0.8f * Main.m_realGlobalScale);
         }
 
-        m_scrollerButton[num] = button;
+        m_scrollerButton[index] = button;
     }
 
     public static Camera createScrollerCam(Rect renderArea)
