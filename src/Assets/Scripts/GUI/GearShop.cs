@@ -359,9 +359,9 @@ public static class GearShop
                 m_scrollerBuyButton[index].addShadowText(formatedPriceStr, new Vector2(0f, 0f) * Main.m_globalSizeScale, Main.m_globalSizeScale * 0.7f, m_scrollerFontEngine, FAlign.CENTER, FAlign.CENTER, s_priceColor);
                 m_scrollerBuyButton[index].scaleTouchAreaBy(0.6f);
 
-                FFrame frame2 = FrameData.get(SpriteFrame.SHOP_DISCOUNT_ICON_1 + index);
-                Vector2 offset = new Vector2(m_scrollerBuyButton[index].touchSize.x - frame2.width * 0.85f * Main.m_globalSizeScale, m_scrollerBuyButton[index].touchSize.y - frame2.height * 0.5f * Main.m_globalSizeScale);
-                m_scrollerBuyButton[index].addImage(frame2, offset, 1f, 1000);
+                FFrame discountIconFrame = FrameData.get(SpriteFrame.SHOP_DISCOUNT_ICON_1 + index);
+                Vector2 offset = new Vector2(m_scrollerBuyButton[index].touchSize.x - discountIconFrame.width * 0.85f * Main.m_globalSizeScale, m_scrollerBuyButton[index].touchSize.y - discountIconFrame.height * 0.5f * Main.m_globalSizeScale);
+                m_scrollerBuyButton[index].addImage(discountIconFrame, offset, 1f, 1000);
             }
         }
         else if (m_selectedCategory == 1 && RabbidItems.getPlayerSelectedHat() != s_gears[cat, index].id) {

@@ -128,12 +128,12 @@ public class SummaryState
 		// --- RESET BUTTON ---
 		
 		frame = FrameData.get(SpriteFrame.MENU_BACK);
-		FFrame frame2 = FrameData.get(SpriteFrame.MENU_BACK_PRESSED);// darker frame
+		FFrame pressedFrame = FrameData.get(SpriteFrame.MENU_BACK_PRESSED);// darker frame
 		if(ControllerMapping.isControllerConnected())
-			frame2 = FrameData.get(SpriteFrame.BUTTON_CONTAINER_HIGHLIGHTED);// darker frame
+			pressedFrame = FrameData.get(SpriteFrame.BUTTON_CONTAINER_HIGHLIGHTED);// darker frame
 
 		frame.flipX = true;
-		frame2.flipX = true;
+		pressedFrame.flipX = true;
 		
 		Vector2 restart_button_pos = new Vector2(Screen.width*0.5f-frame.width*0.1f*scale,   Screen.height*0.5f-49*scale);
 		
@@ -146,7 +146,7 @@ public class SummaryState
 			,false
 		);
 		
-		m_resetButton.setPressedFrame(frame2);
+		m_resetButton.setPressedFrame(pressedFrame);
 		
 		FFrame r1ShortcutFrame = FrameData.get(SpriteFrame.CONTROLLER_BUTTON_R1_SHORT);
 		Vector2 shortcutOffset = new Vector2(m_resetButton.touchSize.x / 16 - (r1ShortcutFrame.width * 2), 
@@ -220,7 +220,7 @@ public class SummaryState
 			    false
 			);
 			
-			m_nextButton.setPressedFrame(frame2);
+			m_nextButton.setPressedFrame(pressedFrame);
 			
 			FFrame nextSymbolFrame = FrameData.get(SpriteFrame.SYMBOL_NEXT);
 			nextSymbolFrame.flipX = true;
